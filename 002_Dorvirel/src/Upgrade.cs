@@ -1,0 +1,128 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows;
+using Newtonsoft.Json;
+
+namespace Dorvirel
+{
+    class Upgrade
+    {
+        public bool upgrade_if_available(string branch = null, bool bUserInitiated = false, bool bSilent = false)
+        {
+            bool rc = false;
+            string output = "";
+            try
+            {
+                if (!ServiceInterface.SendCommandToService("getupgradeurl",branch, out output, true))
+                    throw new Exception("No upgrade URL available, command failed");
+
+                if (output == "failure" || output == "")
+                    throw new Exception("No upgrade URL available: " + output);
+
+                UpgradeInfo upgradeInfo = JsonConvert.DeserializeObject<UpgradeInfo>(output);
+                if(upgradeInfo==null)
+                {
+                    if (bUserInitiated)
+                        MessageBox.Show("No upgrade available");
+                    return rc;
+                }
+                //Check version
+                MessageBoxResult result = MessageBoxResult.No;
+                DateTime curVersion = DateTime.Parse(BuildInfo.BuildDate);
+                DateTime upgVersion=DateTime.Parse(upgradeInfo.Version);
+                if (upgVersion <= curVersion)
+                {
+                    Logger.Log(string.Format("No Upgrade Available -Current Build {0}  Upgrade build {1} ",curVersion,upgVersion));
+                    if (bUserInitiated)
+                        MessageBox.Show("No Upgrade Available");
+                    return rc;
+                }
+                Logger.Log(string.Format("Upgrade Available -Current Build {0}  Upgrade build {1} ", curVersion, upgVersion));
+                if (!bSilent)
+                    result = MessageBox.Show("Upgrade found " + upgradeInfo.Filename + ".  Do you want to upgrade?", "Upgrade", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                else
+                {
+                    result = MessageBoxResult.Yes;
+                    result = MessageBox.Show("Upgrade found " + upgradeInfo.Filename + ".  Do you want to upgrade?", "Upgrade", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                }
+                if (result == MessageBoxResult.Yes)
+                {
+                    string currentPath = AppDomain.CurrentDomain.BaseDirectory;
+                    string upgradef = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, upgradeInfo.Filename);
+                    string servicename = "norlevio";
+                    string upgradeApp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "upgradeapp.exe");
+                    rc = FileMover.DownloadFile(upgradeInfo.UpgradeURL, upgradef);
+                    if (rc)
+                    {
+                        if (!ValidateInstaller(upgradef))
+                        {
+                            if (bUserInitiated)
+                                MessageBox.Show("Upgrade download failed");
+                            return false;
+                        }
+                        //Launch upgrade app
+                        string app = upgradeApp;
+                        string arypath = servicename;
+                        string newappname = "\"" + upgradef + "\"";
+                        string slnt = bSilent ? "/Silent" : "";
+
+                        ProcessStartInfo start = new ProcessStartInfo();
+                        start.FileName = app;
+                        start.Arguments = arypath + " " + newappname + " " + slnt;
+                        start.UseShellExecute = false;
+                        start.RedirectStandardOutput = true;
+                        start.RedirectStandardError = true;
+                        using (Process process = new Process())
+                        {
+                            process.StartInfo = start;
+                            process.Start();
+                        }
+
+                        App.Current.Shutdown();
+                        return rc;
+                    }
+                    else
+                    {
+                        if (bUserInitiated)
+                            MessageBox.Show("No Upgrade Available");
+                    }
+                    return rc;
+                }
+
+            }
+            catch (Exception ex)
+            {
+                if (bUserInitiated)
+                    MessageBox.Show("No Upgrade Available"); 
+                Logger.Log("Upgrade click: "+ex.Message);
+            }
+            return rc;
+        }
+
+        private static bool ValidateInstaller(string installerFilePath)
+        {
+            bool result = false;
+            try
+            {
+                // Load the installer package file
+                byte[] fileBytes = File.ReadAllBytes(installerFilePath);
+                X509Certificate2 cert = new X509Certificate2(fileBytes);
+
+                // Check if the certificate is valid
+                if (cert.Verify())
+                {
+                    Logger.Log("Installer package verified: " + installerFilePath);
+                    result = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Error validating installer package: " + ex.Message);
+            }
+
+            return result;
+        }
+    }
+}
