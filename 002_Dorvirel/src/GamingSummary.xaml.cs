@@ -1,6 +1,4 @@
 using LiveCharts;
-using LiveCharts.Configurations;
-using LiveCharts.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Linq;

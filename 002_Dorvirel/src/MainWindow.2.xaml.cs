@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using OpenHardwareMonitor.Hardware;
 using System.Linq;
 using System.Timers;
 using System.Diagnostics;
@@ -15,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Media.Animation;
-using RiotSharp;
 
 namespace Dorvirel
 {

@@ -28,7 +28,6 @@ using System.Windows.Threading;
 using System.Xml.Serialization;
 using NAudio.Wave;
 using Newtonsoft.Json;
-using RiotSharp.Logging;
 using Application = System.Windows.Application;
 using Button = System.Windows.Controls.Button;
 using Clipboard = System.Windows.Clipboard;
@@ -48,12 +47,11 @@ using DataFormats = System.Windows.DataFormats;
 using ContextMenu = System.Windows.Forms.ContextMenu;
 using MenuItem = System.Windows.Forms.MenuItem;
 using System.Data.SqlClient;
-using LiveCharts.Wpf;
 
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using static Dorvirel.Dota2Stat;
+using static Dorvirel.Dota2Stats;
 using static Dorvirel.GPU_Details;
 using static Dorvirel.SystemData;
 using static Dorvirel.GPUInfo;
@@ -1086,7 +1084,7 @@ namespace Dorvirel
             base.OnClosed(e);
             try
             {
-                objSollaRioMain.OnStop();
+                objPCLabsMain.OnStop();
                 if (bTrayIcon && trayIcon != null)
                 {
                     trayIcon.Visible = false;

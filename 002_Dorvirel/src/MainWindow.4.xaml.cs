@@ -18,7 +18,6 @@ using System.Windows.Forms;
 using System.ServiceProcess;
 using NAudio.CoreAudioApi;
 
-using RiotSharp;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Http;
 using Newtonsoft.Json;
@@ -951,7 +950,7 @@ namespace Dorvirel
                         if (CompStats != null)
                             CompValue = (int)CompStats.Memory;
 
-                        BuildView("Memory Usage", "%", (int)LastSession.GetMemoryUsed(this.objKeySystemMetrics.ConvertMemoryToMB()), (int)LastGame.GetMemoryUsed(this.objKeySystemMetrics.ConvertMemoryToMB()), CompValue, 0, 100, appSummary.Memory, LastSession.IsRunning, out memoryView1);
+                        BuildView("Memory Usage", "%", (int)LastSession.GetMemoryUsed(objKeySystemMetrics.ConvertMemoryToMB()), (int)LastGame.GetMemoryUsed(objKeySystemMetrics.ConvertMemoryToMB()), CompValue, 0, 100, appSummary.Memory, LastSession.IsRunning, out memoryView1);
                         gaugeView2.Add(memoryView1);
                     }
 

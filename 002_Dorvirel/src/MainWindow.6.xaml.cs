@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System;
-using ManagedWinapi.Windows;
-using LiveCharts.Wpf;
 using System.Management;
 using NAudio.CoreAudioApi;
 using Microsoft.Win32.TaskScheduler;

@@ -644,7 +644,6 @@ namespace Dorvirel {
         PCLabsMain objPCLabsMain = new PCLabsMain();
 
         bool bTrayIcon = true;
-        bool isDragging = false;
 
         string Current_Game = null;
         string Current_Region = "N. America";

@@ -20,10 +20,8 @@ using Microsoft.Win32;
 using System.Windows.Shapes;
 using System.Windows.Documents;
 using System.ServiceProcess;
-using OpenHardwareMonitor.Hardware;
 using System.Diagnostics;
 using ThreadState = System.Threading.ThreadState;
-using RiotSharp;
 using System.Xml.Linq;
 using OxyPlot;
 using OxyPlot.Series;
@@ -434,14 +432,14 @@ namespace Dorvirel
         private void someFunction() { Console.WriteLine("In someFunction()"); }
         private void someFunction2() { Console.WriteLine("In someFunction2()"); }
         /// <summary>
-        /// Runs only suggestions that are not enabled, are of the Optimization type and have a
+        /// Runs only suggestions that are not enabled, are of the Action type and have a
         /// Button action. The analysis page is then rebuilt so the list matches the new state.
         /// </summary>
         private void Fix_All_Suggestions_Click(object sender, RoutedEventArgs e)
         {
             foreach (Suggestion suggestion in suggestions)
             {
-                if (!suggestion.Enabled && suggestion.Type == OptimizationType.Optimization && suggestion.Action == ActionType.Button)
+                if (!suggestion.Enabled && suggestion.Type == OptimizationType.Action && suggestion.Action == ActionType.Button)
                     suggestion.ActionFunction();
             }
             setupAnalysisPage();

@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Media;
 
 using Image = System.Drawing.Image;
-using RiotSharp.Misc;
-using RiotSharp;
 
 namespace Dorvirel
 {

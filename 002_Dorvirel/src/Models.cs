@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using RiotSharp;
-using RiotSharp.Endpoints.MatchEndpoint;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -123,11 +122,13 @@ namespace Dorvirel
                 }
                 // Counts only the matches appended on this run.
                 NewMatches = matchStats.Count - OldMatches;
+                // Newest first, so the new matches lead the list that is written and sent.
+                matchStats.Sort((PUBGMatchStats x, PUBGMatchStats y) => y.GameCreation.CompareTo(x.GameCreation));
                 if (NewMatches > 0)
                     WriteMatchStats(matchStats,NewMatches);
 
-                // On return the list is sorted newest first again; both the file write above and
-                // the next run depend on that order.
+                // On return the list is sorted newest first again; the next run depends on that
+                // order.
                 if (GetLastMatchStats(matchStats))
                 {
                     UpdateTableData();

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using RiotSharp;
-using RiotSharp.Endpoints.MatchEndpoint;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -11,7 +9,7 @@ namespace Dorvirel
     /// <summary>
     /// Base class adding National Average table feature (for stats that have one!)
     /// </summary>
-    public class SpecificGameInfo
+    public partial class SpecificGameInfo
     {
         #region Public Methods
 

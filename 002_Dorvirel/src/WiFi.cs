@@ -111,17 +111,17 @@ namespace Dorvirel
             Name = "WiFi Receive Rate";
             if (ProcessUtils.GetWiFiInterfaceStats(out WiFiInterfaceStats stats))
             {
-                if (stats.TransmitRate < 50)
+                if (stats.ReceiveRate < 50)
                 {
                     Value = "Poor";
-                    Optimization = $"Poor WiFi receive rate {stats.TransmitRate} mbps ";
+                    Optimization = $"Poor WiFi receive rate {stats.ReceiveRate} mbps ";
                     Recommendation = "Try a different WiFi channel (rebooting the router will usually cause it to pick another channel).";
                     Enabled = false;
                 }
                 else
                 {
                     Value = "Good";
-                    Optimization = $"Good Wifi Receive rate: {stats.TransmitRate} mbps ";
+                    Optimization = $"Good Wifi Receive rate: {stats.ReceiveRate} mbps ";
                     Recommendation = "Optimal for responsive gaming";
                     Enabled = true;
                 }
