@@ -61,26 +61,25 @@ namespace Dorvirel
 		}
 
 		/// <summary>
-		/// These five are registered under names ending in "Property". Only MyAverage and
-		/// CompAverage are registered under their wrapper names.
+		/// Each property is registered under its wrapper name, so the XAML bindings find it.
 		/// </summary>
 		public static readonly DependencyProperty GaugeLowValueProperty =
-			DependencyProperty.Register("GaugeLowValueProperty", typeof(int), typeof(GaugeUserControl), new PropertyMetadata(0));
+			DependencyProperty.Register("GaugeLowValue", typeof(int), typeof(GaugeUserControl), new PropertyMetadata(0));
 
 		public static readonly DependencyProperty GaugeHighValueProperty =
-			DependencyProperty.Register("GaugeHighValueProperty", typeof(int), typeof(GaugeUserControl), new PropertyMetadata(100));
+			DependencyProperty.Register("GaugeHighValue", typeof(int), typeof(GaugeUserControl), new PropertyMetadata(100));
 
 		/// <summary>
 		/// Defaults to 100, the same as the high value, so a new gauge starts full.
 		/// </summary>
 		public static readonly DependencyProperty GaugeValueProperty =
-			DependencyProperty.Register("GaugeValueProperty", typeof(int), typeof(GaugeUserControl), new PropertyMetadata(100));
+			DependencyProperty.Register("GaugeValue", typeof(int), typeof(GaugeUserControl), new PropertyMetadata(100));
 
 		public static readonly DependencyProperty GaugeLabelProperty =
-			DependencyProperty.Register("GaugeLabelProperty", typeof(string), typeof(GaugeUserControl), new PropertyMetadata("")); 
+			DependencyProperty.Register("GaugeLabel", typeof(string), typeof(GaugeUserControl), new PropertyMetadata("")); 
 
 		public static readonly DependencyProperty GaugeUnitLabelProperty =
-			DependencyProperty.Register("GaugeUnitLabelProperty", typeof(string), typeof(GaugeUserControl), new PropertyMetadata(""));
+			DependencyProperty.Register("GaugeUnitLabel", typeof(string), typeof(GaugeUserControl), new PropertyMetadata(""));
 
 		public static readonly DependencyProperty MyAverageProperty =
 			DependencyProperty.Register("MyAverage", typeof(double), typeof(GaugeUserControl), new PropertyMetadata(0.0));

@@ -1,0 +1,19 @@
+using System.Windows;
+
+namespace Dorvirel
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : Application
+    {
+        /// <summary>
+        /// There is no MainWindow.xaml for a StartupUri, so the main window is created here.
+        /// </summary>
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            MainWindow window = new MainWindow();
+            window.Show();
+        }
+    }
+}
