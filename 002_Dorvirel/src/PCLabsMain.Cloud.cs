@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Dorvirel
+{
+    /// <summary>
+    /// The service's cloud side: commands only the cloud can answer, and the data its comparisons
+    /// are made of.
+    /// </summary>
+    public partial class PCLabsMain
+    {
+        private static readonly HashSet<string> CloudCommands = new HashSet<string>
+        {
+            "cloudcompdata", "cloudsystemdata", "getupgradeurl", "sendcomment", "pubgmetrics",
+            "comppubgmetrics", "performancesetting", "lolmetrics", "complolmetrics"
+        };
+
+        // Requests that feed the cloud's community data.
+        private const string CloudMetricsRequest = "systemmetrics";
+        private const string CloudSystemDataRequest = "systemdata";
+        private const string CloudSessionRequest = "session";
+
+        private string HandleCloudCommand(string command, string data)
+        {
+            (string result, string response) = CloudServer.SendGenericRequest(GetKeySystemMetrics().GUID, command, data, true);
+            return result == "failure" ? "failure" : response;
+        }
+
+        private void SendStartupDataToCloud(KeySystemMetrics metrics, List<PropAttributes> systemData)
+        {
+            CloudServer.SendGenericRequest(metrics.GUID, CloudMetricsRequest, JsonConvert.SerializeObject(metrics), false);
+            CloudServer.SendGenericRequest(metrics.GUID, CloudSystemDataRequest, JsonConvert.SerializeObject(systemData), false);
+        }
+
+        /// <summary>
+        /// Sends the session with the averages and game flag the app shows for it.
+        /// </summary>
+        private void SendSessionToCloud(AppInfoExtended session)
+        {
+            KeySystemMetrics metrics = GetKeySystemMetrics();
+            JObject json = JObject.FromObject(session);
+            json["IsGame"] = session.IsGame();
+            json["AvgFPS"] = session.GetFPS();
+            json["AvgLatency"] = session.GetLatency();
+            json["AvgSignal"] = session.GetSignal();
+            json["AvgCPU"] = session.GetAvgCPU();
+            json["AvgGPU"] = session.GetAvgGPU();
+            json["AvgMemory"] = session.GetMemoryUsed(metrics.ConvertMemoryToMB());
+            CloudServer.SendGenericRequest(metrics.GUID, CloudSessionRequest, json.ToString(Formatting.None), false);
+        }
+    }
+}
