@@ -137,9 +137,9 @@ namespace Dorvirel
         }
 
         /// <summary>
-        /// Always sets bRestore and activates the window. Visibility and state are changed only
-        /// when the window is minimized or hidden, which avoids setting the normal state again from
-        /// inside OnStateChanged.
+        /// Always sets bRestore and activates the window. Visibility, state and the tray icon are
+        /// changed only when the window is minimized or hidden, which avoids setting the normal
+        /// state again from inside OnStateChanged.
         /// </summary>
         private bool MaximizeWindow()
         {
@@ -148,6 +148,7 @@ namespace Dorvirel
             {
                 WindowState = WindowState.Normal;
                 this.Visibility = Visibility.Visible;
+                if (trayIcon != null) trayIcon.Visible = false;
             }
 
             Activate();
@@ -280,7 +281,7 @@ namespace Dorvirel
             }
             else if(e.Key == Key.F6)
             {
-                // The list is sorted by newest end time first, so FindLast returns the oldest
+                // The list is sorted by newest end time first, so Find returns the newest
                 // session of the selected game.
                 if (Game_Selection.SelectedItem != null)
                 {
@@ -292,7 +293,7 @@ namespace Dorvirel
                     }
 
                     appInfoExtendedList.Sort((x,y) => DateTime.Compare(y.Endtime, x.Endtime));
-                    AppInfoExtended result = appInfoExtendedList.FindLast(x=>x.Name == selectedValue);
+                    AppInfoExtended result = appInfoExtendedList.Find(x=>x.Name == selectedValue);
                     if (result != null)
                     {
                         GamingSummary gamesummary = new GamingSummary(appInfoExtendedList, result);

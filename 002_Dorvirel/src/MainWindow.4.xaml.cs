@@ -90,10 +90,9 @@ namespace Dorvirel
 
             try
             {
-                // Only one Delete branch can run. Any tab name without "RealTIme" (written with
-                // that casing) matches the first condition, so the Apps and Overview branches are
-                // reached only when the name contains "RealTIme".
-                if (!SelectedTab.Contains("RealTIme"))//This tab changes every second, so initialize  when it's selected
+                // Only one Delete branch can run: every tab but Real Time deletes the Real Time
+                // tab, and the Real Time tab deletes the Apps tab.
+                if (!SelectedTab.Contains("RealTime"))//This tab changes every second, so initialize  when it's selected
                     DeleteRTTab();
                 else if (!SelectedTab.Contains("AppsTab"))//This is only called when games are installed/changed.  Initialize on show
                     DeleteAppsTab();

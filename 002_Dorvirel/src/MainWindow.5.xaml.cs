@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 
@@ -29,6 +33,8 @@ namespace Dorvirel
         internal Button RealTimeTabNav = new Button();
         internal Button AnalysisTabNav = new Button();
         internal TextBlock AITitle = new TextBlock();
+        internal Button MonitorStatsButton = new Button();
+        internal Button RefreshButton = new Button();
 
         #endregion
 
@@ -207,6 +213,7 @@ namespace Dorvirel
         internal TextBlock SSGMNumberOfThreads = new TextBlock();
         internal TextBlock SSGML2CacheSize = new TextBlock();
         internal TextBlock SSGML3CacheSize = new TextBlock();
+        internal TextBlock SSGMCPUUtilization = new TextBlock();
 
         internal Button Specs_GPU_Details_Toggle = new Button();
         internal Grid Specs_GPU_Details = new Grid();
@@ -230,6 +237,7 @@ namespace Dorvirel
         internal TextBlock SSGMGPUMemory = new TextBlock();
         internal TextBlock SSGMGPUVideoResolution = new TextBlock();
         internal TextBlock SSGMGPUVideoRefreshRate = new TextBlock();
+        internal TextBlock SSGMGPUUtilization = new TextBlock();
         internal TextBlock SSGMGPU2Name = new TextBlock();
         internal TextBlock SSGMGPU2Memory = new TextBlock();
         internal TextBlock SSGMGPU2VideoResolution = new TextBlock();
@@ -241,6 +249,7 @@ namespace Dorvirel
         internal TextBlock SSRamSpeed = new TextBlock();
         internal TextBlock SSGMRam = new TextBlock();
         internal TextBlock SSGMRamSpeed = new TextBlock();
+        internal TextBlock SSGMRamUsed = new TextBlock();
 
         internal Button Specs_Motherboard_Details_Toggle = new Button();
         internal Grid Specs_Motherboard_Details = new Grid();
@@ -440,6 +449,279 @@ namespace Dorvirel
 
         #endregion
 
+        #region Window Data
+
+        List<AppInfoExtended> appInfoExtendedList;
+        List<AppInfoExtended> ConsolidatedList;
+        UIElement[] tabs;
+        Button[] navButtons;
+        System.Windows.Forms.NotifyIcon trayIcon;
+        System.Windows.Forms.ContextMenu contextMenu;
+        string filePath;
+        // The console log; Logger keeps its own NorleVio.log.
+        const string LogFileName = "NorleVioConsole.log";
+        const string FileName = "TBData.txt";
+
+        #endregion
+
+        #region Layout
+
+        /// <summary>
+        /// Does what a XAML loader would: registers every element field under its field name in
+        /// the window's name scope, places the elements (the title bar, then the tabs in one place
+        /// with only the Overview shown) and sets the Tags, definitions and resources the code
+        /// reads. OnInitialized runs at EndInit.
+        /// </summary>
+        public void InitializeComponent()
+        {
+            BeginInit();
+            NameScope.SetNameScope(this, new NameScope());
+            foreach (FieldInfo field in typeof(MainWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (field.GetValue(this) is FrameworkElement element)
+                {
+                    element.Name = field.Name;
+                    RegisterName(field.Name, element);
+                }
+            }
+
+            UIElement E(object item) => item as UIElement ?? new TextBlock { Text = (string)item };
+            T Add<T>(T panel, params object[] items) where T : Panel
+            {
+                foreach (object item in items)
+                    panel.Children.Add(E(item));
+                return panel;
+            }
+            StackPanel Row(params object[] items) => Add(new StackPanel { Orientation = Orientation.Horizontal }, items);
+            TextBlock Caption(TextBlock label, string text)
+            {
+                label.Text = text;
+                return label;
+            }
+            // One grid row per array, one column per cell; a string is a label, null an empty cell.
+            Grid Rows(Grid grid, params object[][] rows)
+            {
+                foreach (object[] row in rows)
+                {
+                    grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                    while (grid.ColumnDefinitions.Count < row.Length)
+                        grid.ColumnDefinitions.Add(new ColumnDefinition());
+                    for (int col = 0; col < row.Length; col++)
+                    {
+                        if (row[col] == null)
+                            continue;
+                        UIElement cell = E(row[col]);
+                        Grid.SetRow(cell, grid.RowDefinitions.Count - 1);
+                        Grid.SetColumn(cell, col);
+                        grid.Children.Add(cell);
+                    }
+                }
+                return grid;
+            }
+            // A toggle whose Tag names the details grid it shows and hides, above that grid.
+            void Section(Panel host, Button toggle, string title, Grid details, params object[][] rows)
+            {
+                toggle.Content = "-";
+                toggle.Tag = details.Name;
+                Add(host, Row(toggle, title), Rows(details, rows));
+            }
+
+            WindowStyle = WindowStyle.None;
+            Width = 1200;
+            Height = 800;
+            Background = Brushes.Black;
+            Foreground = Brushes.White;
+            Resources["Transparent"] = new SolidColorBrush(Colors.Transparent);
+
+            // Title bar
+            foreach (Button nav in new[] { OverviewTabNav, SpecsTabNav, RealTimeTabNav, AppsTabNav, AnalysisTabNav, HelpViewTabNav })
+                nav.Tag = nav.Name.Replace("Nav", "");
+            foreach (var (element, text) in new (FrameworkElement, string)[] {
+                (OverviewTabNav, "Overview"), (SpecsTabNav, "Specs"), (RealTimeTabNav, "Real Time"), (AppsTabNav, "Apps"),
+                (AnalysisTabNav, "Analysis"), (HelpViewTabNav, "Help"), (Settings, "Settings"), (MonitorStatsButton, "Monitor"),
+                (RefreshButton, "Refresh"), (closeButton, "X"), (HelpTitle, "?"), (AITitle, "Ai & Analysis Coming Soon"),
+                (RecommendationsTitle, "Recommendations"), (TableViewCheckbox, "Table View"), (SystemPerformanceButton, "System Performance"),
+                (GameplayButton, "Gameplay"), (SettingsGameplayButton, "Gameplay"), (SettingsPerformanceButton, "Performance"),
+                (Ai_All_Recomendations_Button, "All Recommendations"), (Fix_All_Suggestions, "Fix All"),
+                (Fix_All_Popular_Settings, "Fix All"), (LearnMoreButton, "Learn More") })
+            {
+                if (element is TextBlock label)
+                    label.Text = text;
+                else
+                    ((ContentControl)element).Content = text;
+            }
+            // The title bar needs a background to take the mouse for dragging.
+            titleBarBorder.Background = Brushes.Gray;
+            TableViewCheckbox.Foreground = Brushes.White;
+            RecommendationsCircle.Width = RecommendationsCircle.Height = 20;
+            RecommendationsCircle.Fill = Brushes.Red;
+            titleBarDockPanel.LastChildFill = false;
+            DockPanel.SetDock(closeButton, Dock.Right);
+            titleBarBorder.Child = Add(titleBarDockPanel, OverviewTabNav, SpecsTabNav, RealTimeTabNav, AppsTabNav, AnalysisTabNav,
+                HelpViewTabNav, Settings, MonitorStatsButton, RefreshButton, HelpTitle, AITitle, RecommendationsTitle,
+                Add(new Grid(), RecommendationsCircle, RecommendationsNumber), closeButton);
+            DockPanel.SetDock(titleBarBorder, Dock.Top);
+            Content = Add(new DockPanel(), titleBarBorder,
+                Add(new Grid(), HelpViewTab, OverviewTab, PerformanceTab, SpecsTab, RealTimeTab, AppsTab, AnalysisTab));
+
+            // Help tab
+            Add(HelpViewTab, rtbHelp);
+
+            // Overview tab: the gauges, the table and the gameplay views share the tab, one shown at a time
+            Add(OverviewTab, PGPTitle, Row(SystemPerformanceButton, GameplayButton, Game_Selection, TableViewCheckbox),
+                SystemPerformanceOverview, SystemPerformanceGrid, GameplayOverview, GameplayGrid);
+            SystemPerformanceOverview.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            SystemPerformanceOverview.RowDefinitions.Add(new RowDefinition());
+            Grid.SetRow(overviewInfoGrid, 1);
+            Add(SystemPerformanceOverview, overviewInfoGrid);
+            Add(GameplayOverview, overviewInfoGridGameplay);
+            foreach (Canvas chart in new[] { FPSChartCanvas, LatencyChartCanvas, SignalChartCanvas, CPUChartCanvas, GPUChartCanvas, MemoryChartCanvas })
+            {
+                chart.Width = 190;
+                chart.Height = 60;
+            }
+            Rows(SystemPerformanceGrid,
+                new object[] { null, LastSession, MyAverage, "Last 10 Sessions", "Competition" },
+                new object[] { "FPS", Add(FPS_Last, GameFPS), Add(FPS_30_Day, GameFPS30Day), Add(FPS_Last_10, Add(FPSChartCanvas, FPSPolyline)), Add(FPS_Competition, GameFPSComp) },
+                new object[] { "Latency", Add(Latency_Last, GameLatency), Add(Latency_30_Day, GameLatency30Day), Add(Latency_Last_10, Add(LatencyChartCanvas, LatencyPolyline)), Add(Latency_Competition, GameLatencyComp) },
+                new object[] { "Signal", Add(Signal_Last, GameSignal), Add(Signal_30_Day, GameSignal30Day), Add(Signal_Last_10, Add(SignalChartCanvas, SignalPolyline)), Add(Signal_Competition, GameSignalComp) },
+                new object[] { "CPU", Add(CPU_Last, GameCPU), Add(CPU_30_Day, GameCPU30Day), Add(CPU_Last_10, Add(CPUChartCanvas, CPUPolyline)), Add(CPU_Competition, GameCPUComp) },
+                new object[] { "GPU", Add(GPU_Last, GameGPU), Add(GPU_30_Day, GameGPU30Day), Add(GPU_Last_10, Add(GPUChartCanvas, GPUPolyline)), Add(GPU_Competition, GameGPUComp) },
+                new object[] { "Memory", Add(Mem_Last, GameMemory), Add(Mem_30_Day, GameMemory30Day), Add(Mem_Last_10, Add(MemoryChartCanvas, MemoryPolyline)), Add(Mem_Competition, GameMemoryComp) });
+            Rows(GameplayGrid,
+                new object[] { null, PGPCol1, PGPCol2, PGPCol3, PGPCol4 },
+                new object[] { GameName1, Add(Game1_Today, TimePlayed1), Add(Game1_30_Day, TimePlayed30Day1), Add(Game1_30_Day_Sessions, SessionsPlayed1), Add(Game1_Competition, TimePlayedComp1) },
+                new object[] { GameName2, Add(Game2_Today, TimePlayed2), Add(Game2_30_Day, TimePlayed30Day2), Add(Game2_30_Day_Session, SessionsPlayed2), Add(Game2_Competition, TimePlayedComp2) },
+                new object[] { GameName3, Add(Game3_Today, TimePlayed3), Add(Game3_30_Day, TimePlayed30Day3), Add(Game3_30_Day_Session, SessionsPlayed3), Add(Game3_Competition, TimePlayedComp3) },
+                new object[] { GameName4, Add(Game4_Today, TimePlayed4), Add(Game4_30_Day, TimePlayed30Day4), Add(Game4_30_Day_Session, SessionsPlayed4), Add(Game4_Competition, TimePlayedComp4) },
+                new object[] { GameName5, Add(Game5_Today, TimePlayed5), Add(Game5_30_Day, TimePlayed30Day5), Add(Game5_30_Day_Session, SessionsPlayed5), Add(Game5_Competition, TimePlayedComp5) },
+                new object[] { GameName6, Add(Game6_Today, TimePlayed6), Add(Game6_30_Day, TimePlayed30Day6), Add(Game6_30_Day_Session, SessionsPlayed6), Add(Game6_Competition, TimePlayedComp6) });
+
+            // Specs tab: this machine's column, then the competition's
+            foreach (ComboBox combo in new[] { Game_Selection, Game_Selection_Settings })
+                combo.MinWidth = 150;
+            foreach (ScrollViewer scroller in new[] { SpecsScrollViewer, SettingsScrollViewer, RealTimeScrollViewer })
+                scroller.Height = 650;
+            Rows(SpecsTab, new object[] { Timeframe_Selection_Specs },
+                new object[] { Rows(SpecCompareHeader, new object[] { null, "Your System", Game_Selection_Specs }) },
+                new object[] { SpecsScrollViewer });
+            StackPanel specs = new StackPanel();
+            SpecsScrollViewer.Content = specs;
+            Section(specs, Specs_CPU_Details_Toggle, "CPU", Specs_CPU_Details,
+                new object[] { "Processor", SSProcessorName, SSGMProcessorName },
+                new object[] { "Max Clock Speed", SSMaxClockSpeed, SSGMMaxClockSpeed },
+                new object[] { "Cores", SSNumberOfCores, SSGMNumberOfCores },
+                new object[] { "Threads", SSNumberOfThreads, SSGMNumberOfThreads },
+                new object[] { "L2 Cache", SSL2CacheSize, SSGML2CacheSize },
+                new object[] { "L3 Cache", SSL3CacheSize, SSGML3CacheSize },
+                new object[] { "CPU Utilization", null, SSGMCPUUtilization });
+            Section(specs, Specs_GPU_Details_Toggle, "GPU", Specs_GPU_Details,
+                new object[] { Caption(SSGPUNameTitle, "GPU"), SSGPUName, SSGMGPUName },
+                new object[] { Caption(SSGPUMemoryTitle, "Video Memory"), SSGPUMemory, SSGMGPUMemory },
+                new object[] { Caption(SSGPUVideoResolutionTitle, "Resolution"), SSGPUVideoResolution, SSGMGPUVideoResolution },
+                new object[] { Caption(SSGPUVideoRefreshRateTitle, "Refresh Rate"), SSGPUVideoRefreshRate, SSGMGPUVideoRefreshRate },
+                new object[] { "GPU Utilization", null, SSGMGPUUtilization },
+                new object[] { Caption(SSGPU2NameTitle, "GPU 2"), SSGPU2Name, SSGMGPU2Name },
+                new object[] { Caption(SSGPU2MemoryTitle, "Video Memory"), SSGPU2Memory, SSGMGPU2Memory },
+                new object[] { Caption(SSGPU2VideoResolutionTitle, "Resolution"), SSGPU2VideoResolution, SSGMGPU2VideoResolution },
+                new object[] { Caption(SSGPU2VideoRefreshRateTitle, "Refresh Rate"), SSGPU2VideoRefreshRate, SSGMGPU2VideoRefreshRate });
+            Section(specs, Specs_RAM_Details_Toggle, "Memory", Specs_RAM_Details,
+                new object[] { "RAM", SSRam, SSGMRam },
+                new object[] { "RAM Speed", SSRamSpeed, SSGMRamSpeed },
+                new object[] { "RAM Used", null, SSGMRamUsed });
+            Section(specs, Specs_Motherboard_Details_Toggle, "Operating System", Specs_Motherboard_Details,
+                new object[] { "OS", SSOSName, SSGMOSName },
+                new object[] { "OS Version", SSOSVersion, SSGMOSVersion });
+            Section(specs, Specs_PS_Details_Toggle, "Displays", Specs_PS_Details,
+                new object[] { Caption(SSDisplayNameTitle, "Display"), SSDisplayName, SSGMDisplayName },
+                new object[] { Caption(SSDisplayResolutionTitle, "Resolution"), SSDisplayResolution, SSGMDisplayResolution },
+                new object[] { Caption(SSDisplayRefreshRateTitle, "Refresh Rate"), SSDisplayRefreshRate, SSGMDisplayRefreshRate },
+                new object[] { Caption(SSDisplay2NameTitle, "Display 2"), SSDisplay2Name, SSGMDisplay2Name },
+                new object[] { Caption(SSDisplay2ResolutionTitle, "Resolution"), SSDisplay2Resolution, SSGMDisplay2Resolution },
+                new object[] { Caption(SSDisplay2RefreshRateTitle, "Refresh Rate"), SSDisplay2RefreshRate, SSGMDisplay2RefreshRateName });
+            Section(specs, Specs_Cooling_Details_Toggle, "Audio", Specs_Cooling_Details,
+                new object[] { Caption(SSAudioNameTitle, "Audio"), SSAudioName, SSGMAudioName },
+                new object[] { Caption(SSAudioManufacturerTitle, "Manufacturer"), SSAudioManufacturer, SSGMAudioManufacturer },
+                new object[] { Caption(SSAudio2NameTitle, "Audio 2"), SSAudio2Name, SSGMAudio2Name },
+                new object[] { Caption(SSAudio2ManufacturerTitle, "Manufacturer"), SSAudio2Manufacturer, SSGMAudio2Manufacturer },
+                new object[] { Caption(SSAudio3NameTitle, "Audio 3"), SSAudio3Name, SSGMAudio3Name },
+                new object[] { Caption(SSAudio3ManufacturerTitle, "Manufacturer"), SSAudio3Manufacturer, SSGMAudio3Manufacturer });
+            Section(specs, Specs_SM_Details_Toggle, "Storage", Specs_SM_Details,
+                new object[] { "Disk Size", SSDiskSize, SSGMDiskSize },
+                new object[] { "Free Space", SSDiskSpace, SSGMDiskSpace },
+                new object[] { "Write Speed", SSDiskWriteSpeed, SSGMDiskWriteSpeed },
+                new object[] { "Read Speed", SSDiskReadSpeed, SSGMDiskReadSpeed });
+
+            // Apps tab: the settings sections and the apps table share the scroll viewer, one shown at a time
+            Add(AppsTab, Row(SettingsGameplayButton, SettingsPerformanceButton, Game_Selection_Settings), SettingsScrollViewer);
+            SettingsScrollViewer.Content = Add(new Grid(), SettingsGameplayGrid, PerformanceSettingsGrid);
+            StackPanel settings = new StackPanel();
+            SettingsGameplayGrid.Children.Add(settings);
+            Section(settings, Settings_Performance_Details_Toggle, "Performance", Performance_Details,
+                new object[] { "Processes Running", MyProcessesRunning, CompProcessRunning },
+                new object[] { "Services Running", MyServicesRunning, CompServicesRunning },
+                new object[] { "Apps Installed", MyAppsInstalled, CompAppsInstalled },
+                new object[] { "Temporary Files", MyTemporaryFiles, CompTemporaryFiles },
+                new object[] { "On Battery", MyBattery, CompBattery });
+            Section(settings, Windows_Settings_Details_Toggle, "Windows Settings", Windows_Settings_Details,
+                new object[] { "Game Mode", MyGameMode, CompGameMode },
+                new object[] { "Power Profile", MyPowerProfile, CompPowerProfile },
+                new object[] { "Pointer Precision", MyMouse, CompMouse },
+                new object[] { "Display", MyDisplay, CompDisplay },
+                new object[] { "Refresh Rate", MyRefreshRate, CompRefreshRate },
+                new object[] { "Scale", MyScale, CompScale },
+                new object[] { "Brightness", MyBrightness, CompBrightness });
+            Rows(PerformanceSettingsGrid,
+                new object[] { "Game", "Today", "60 Days", "Sessions", "Competition" },
+                new object[] { ATName1, ATToday1, AT30Day1, ATSessions1, ATCompAvg1 },
+                new object[] { ATName2, ATToday2, AT30Day2, ATSessions2, ATCompAvg2 },
+                new object[] { ATName3, ATToday3, AT30Day3, ATSessions3, ATCompAvg3 },
+                new object[] { ATName4, ATToday4, AT30Day4, ATSessions4, ATCompAvg4 },
+                new object[] { ATName5, ATToday5, AT30Day5, ATSessions5, ATCompAvg5 },
+                new object[] { ATName6, ATToday6, AT30Day6, ATSessions6, ATCompAvg6 },
+                new object[] { "Voice", "Support", "Competition" },
+                new object[] { ATVoice1, ATSupport1, ATCompSupport1 },
+                new object[] { ATVoice2, ATSupport2, ATCompSupport2 },
+                new object[] { ATVoice3, ATSupport3, ATCompSupport3 },
+                new object[] { ATVoice4, ATSupport4, ATCompSupport4 },
+                new object[] { ATVoice5, ATSupport5, ATCompSupport5 });
+
+            // Real Time tab: the rows are added in code
+            Add(RealTimeTab, RealTimeScrollViewer);
+            RealTimeScrollViewer.Content = RealTimeGrid;
+
+            // Analysis tab: the AI button, the scan animation, then the analysis lists
+            Add(AnalysisTab, TurnOnAIView, AiBrainAnimation, AnalysisDataView);
+            AiButtonEllipse.Width = AiButtonEllipse.Height = 120;
+            AiButtonEllipse.Fill = Brushes.DimGray;
+            AiButton.Effect = AiButtonDropShadow;
+            Add(TurnOnAIView, Add(AiButton, AiButtonEllipse, AiButtonImage));
+            Add(AiBrainAnimation, Add(Layer_1, path2, path4, path6, path8, path10, path12, path14, path16, path18, path20, path22, path24, path26), ScanningText);
+            // The rows span every column; actions and settings put their buttons in column 1.
+            foreach (Grid list in new[] { AnalysisSuggestedActionsList, AnalysisPopularSettingsList, AnalysisUpgradesList, AnalysisGamesList })
+                list.ColumnDefinitions.Add(new ColumnDefinition());
+            AnalysisSuggestedActionsList.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(150) });
+            AnalysisPopularSettingsList.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(150) });
+            AnalysisDataView.Children.Add(new ScrollViewer { Content = Add(new StackPanel(), Ai_All_Recomendations_Button, CurrentOptimizationPercent,
+                "Suggested Actions", Fix_All_Suggestions, AnalysisSuggestedActionsList, "Popular Game Settings", Fix_All_Popular_Settings,
+                AnalysisPopularSettingsList, BarChart, "Possible Upgrades", AnalysisUpgradesList, AnalysisUpgradesEmpty, LearnMoreButton,
+                "Suggested Games", AnalysisGamesList, AnalysisGamesEmpty) });
+
+            foreach (UIElement hidden in new UIElement[] { HelpViewTab, PerformanceTab, SpecsTab, RealTimeTab, AppsTab, AnalysisTab,
+                SystemPerformanceGrid, GameplayOverview, GameplayGrid, PerformanceSettingsGrid, AiBrainAnimation, AnalysisDataView })
+                hidden.Visibility = Visibility.Collapsed;
+            EndInit();
+        }
+
+        /// <summary>
+        /// There is no XAML, so there are no connection ids to connect.
+        /// </summary>
+        void IComponentConnector.Connect(int connectionId, object target)
+        {
+        }
+
+        #endregion
+
         #region Layout Event Handlers
 
         /// <summary>
@@ -475,6 +757,8 @@ namespace Dorvirel
             AppsTabNav.Click += TabNav_Button_Click;
             RealTimeTabNav.Click += TabNav_Button_Click;
             AnalysisTabNav.Click += TabNav_Button_Click;
+            MonitorStatsButton.Click += MonitorStatsButton_Click;
+            RefreshButton.Click += RefreshButton_Click;
 
             // Overview tab
             TableViewCheckbox.Click += TableViewCheckbox_Click;

@@ -242,9 +242,6 @@ namespace Dorvirel
                     AnalysisSuggestedActionsList.Children.Add(t);
                     RegisterName(t.Name, t);
                 }
-
-                // The suggestion's action runs here as well, after the row has been removed.
-                suggestion.ActionFunction();
             };
             AnalysisSuggestedActionsList.Children.Add(Button);
             Grid.SetRow(Button, AnalysisSuggestedActionsList.RowDefinitions.Count - 1);

@@ -466,6 +466,12 @@ namespace Dorvirel
         /// </summary>
         public void setupAnalysisPage()
         {
+            foreach (Grid list in new[] { AnalysisSuggestedActionsList, AnalysisPopularSettingsList, AnalysisUpgradesList, AnalysisGamesList })
+            {
+                list.Children.Clear();
+                list.RowDefinitions.Clear();
+            }
+
             Optimizations op = new Optimizations();
             suggestions = op.FindOptimizations();
             op.SaveAndSendChanges(suggestions);
