@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Dorvirel;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Norlevio.Tests
+{
+    /// <summary>The service's cloud commands, against the stand-in cloud server.</summary>
+    public class DorvirelCloudTests : DorvirelTest
+    {
+        static string Send(string command, string data)
+        {
+            Assert.True(ServiceInterface.SendCommandToService(command, data, out string response, true));
+            return response;
+        }
+
+        [Fact]
+        public void WithoutTheCloudSettingEveryCloudCommandFails()
+        {
+            StartService();
+            foreach (string command in new[] { "cloudcompdata", "cloudsystemdata", "getupgradeurl", "sendcomment", "pubgmetrics",
+                "comppubgmetrics", "performancesetting", "lolmetrics", "complolmetrics" })
+                Assert.Equal("failure", Send(command, "Beta"));
+        }
+
+        [Fact]
+        public void PubgMetricsSentComeBackAsTheirAverages()
+        {
+            StartCloud();
+            StartService();
+            Send("pubgmetrics", JsonConvert.SerializeObject(new[] { new PUBGMatchStats { Kills = 2, DamageDealt = 100.5f, TimeSurvived = 600 } }));
+            Send("pubgmetrics", JsonConvert.SerializeObject(new[] { new PUBGMatchStats { Kills = 5, DamageDealt = 300f, TimeSurvived = 900 } }));
+            CompPUBGStats comp = JsonConvert.DeserializeObject<List<CompPUBGStats>>(Send("comppubgmetrics", " ")).Single();
+            Assert.Equal((3L, 200.25, 750L), (comp.Kills, comp.DamageDealt, comp.TimeSurvived));
+        }
+
+        [Fact]
+        public void CompDataIsComputedFromTheGameSessionsThatEnded()
+        {
+            StartCloud();
+            DateTime start = DateTime.Now.AddMinutes(-10);
+            using (Process game = DorvirelServiceTests.StartSleep())
+            using (Process tool = DorvirelServiceTests.StartSleep())
+                try
+                {
+                    AppInfoExtended played = DorvirelServiceTests.Session(1, "sleep", game.Id, true, start, 0);
+                    played.FriendlyName = "Sleep Game";
+                    played.bIsGame = true;
+                    played.FPS = 900;
+                    played.FPSSamples = 10;
+                    played.Samples = 10;
+                    played.totalCPU = 250;
+                    AppInfoExtended other = DorvirelServiceTests.Session(2, "sleep", tool.Id, true, start, 0);
+                    other.FriendlyName = "Sleep Tool"; // not a game
+                    File.WriteAllText(PCLabsMain.SessionsFileName, JsonConvert.SerializeObject(new[] { played, other }));
+                    StartService();
+                    Assert.Equal("failure", Send("cloudcompdata", ""));
+
+                    game.Kill();
+                    tool.Kill();
+                    int duration = DorvirelServiceTests.Ended(1).Duration;
+                    DorvirelServiceTests.Ended(2);
+                    for (int i = 0; i < 100 && CloudReceived("session").Length < 2; i++)
+                        Thread.Sleep(100);
+                    List<CompGameMetrics> comp = JsonConvert.DeserializeObject<List<CompGameMetrics>>(Send("cloudcompdata", ""));
+                    Assert.Equal(new[] { "sleep", "All Games" }, comp.Select(c => c.GameName));
+                    Assert.All(comp, c => Assert.Equal((90, 25.0, duration, duration), (c.FPS, c.CPU, c.GameTime, c.AllGamesTime)));
+                }
+                finally
+                {
+                    foreach (Process p in new[] { game, tool })
+                        if (!p.HasExited) p.Kill();
+                }
+        }
+
+        [Fact]
+        public void UpgradeUrlNamesTheNewestPackageWhichDownloads()
+        {
+            StartCloud();
+            string packages = Directory.CreateDirectory(Path.Combine(CloudData, "upgrades", "Beta")).FullName;
+            File.WriteAllText(Path.Combine(packages, "NorleVio_202405061230.msi"), "newest");
+            File.WriteAllText(Path.Combine(packages, "NorleVio_202312240900.msi"), "older");
+            StartService();
+
+            UpgradeInfo info = JsonConvert.DeserializeObject<UpgradeInfo>(Send("getupgradeurl", Branch.branch));
+            Assert.Equal((new DateTime(2024, 5, 6, 12, 30, 0), "NorleVio_202405061230.msi"), (DateTime.Parse(info.Version), info.Filename));
+            Assert.True(FileMover.DownloadFile(info.UpgradeURL, info.Filename));
+            Assert.Equal("newest", File.ReadAllText(info.Filename));
+            Assert.False(FileMover.DownloadFile(info.UpgradeURL + ".missing", "missing.msi"));
+        }
+
+        List<PerformanceSetting>[] SentSettings(int count)
+        {
+            for (int i = 0; i < 100 && CloudReceived("performancesetting").Length < count; i++)
+                Thread.Sleep(100);
+            return CloudReceived("performancesetting").Select(JsonConvert.DeserializeObject<List<PerformanceSetting>>).ToArray();
+        }
+
+        [Fact]
+        public void SuggestionsAreSentFirstInFullThenOnlyWhenChanged()
+        {
+            const string GameBar = @"HKEY_CURRENT_USER\Software\Microsoft\GameBar";
+            object before = Registry.GetValue(GameBar, "AutoGameModeEnabled", null);
+            Registry.SetValue(GameBar, "AutoGameModeEnabled", 0);
+            try
+            {
+                StartCloud();
+                StartService();
+                var optimizations = new Optimizations();
+                Func<List<Suggestion>> found = () => new List<Suggestion> { new GameMode(), new PointerPrecision() };
+
+                Assert.True(optimizations.SaveAndSendChanges(found()));
+                Assert.Equal(new[] { "Game Mode=Disabled", "Pointer Precision=" + new PointerPrecision().GetPerformanceSetting().SettingValue },
+                    SentSettings(1).Single().Select(s => s.SettingName + "=" + s.SettingValue));
+                Assert.True(File.Exists("PerformanceSettings.json"));
+
+                Assert.True(optimizations.SaveAndSendChanges(found()));
+                new GameMode().ActionFunction(); // the Fix button
+                Assert.True(optimizations.SaveAndSendChanges(found()));
+                List<PerformanceSetting>[] sent = SentSettings(2);
+                Assert.Equal(2, sent.Length);
+                Assert.Equal("Game Mode=Enabled;1", string.Join(",", sent[1].Select(s => s.SettingName + "=" + s.SettingValue + ";" + s.SettingChanged)));
+                Assert.All(JsonConvert.DeserializeObject<List<PerformanceSetting>>(File.ReadAllText("PerformanceSettings.json")), s => Assert.Equal(0u, s.SettingChanged));
+            }
+            finally
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\GameBar"))
+                {
+                    if (before == null) key.DeleteValue("AutoGameModeEnabled", false);
+                    else key.SetValue("AutoGameModeEnabled", before);
+                    key.Flush();
+                }
+            }
+        }
+    }
+}

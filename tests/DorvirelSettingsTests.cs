@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.IO;
+using Dorvirel;
+using Xunit;
+
+namespace Norlevio.Tests
+{
+    /// <summary>Settings kept between starts, the voice and game-support app lists, and the Real Time readings.</summary>
+    public class DorvirelSettingsTests : DorvirelTest
+    {
+        [Fact]
+        public void AutoUpdateIsOnUntilSavedAsFalse()
+        {
+            Assert.True(AutoUpdate.Get());
+            AutoUpdate.Set(false);
+            Assert.False(AutoUpdate.Get());
+            AutoUpdate.Set(true);
+            Assert.True(AutoUpdate.Get());
+        }
+
+        [Fact]
+        public void LastWindowStateIsKept()
+        {
+            Assert.True(LastWindowState.Get()); // no file: minimized
+            LastWindowState.Set(false);
+            Assert.False(LastWindowState.Get());
+            LastWindowState.Set(true);
+            Assert.True(LastWindowState.Get());
+        }
+
+        [Fact]
+        public void PrivacyPolicyIsNoneUntilAccepted()
+        {
+            Assert.Equal(PrivacyPolicy.None, PrivacySetting.GetPolicy());
+            PrivacySetting.SetPolicy(PrivacyPolicy.Restricted);
+            Assert.Equal(PrivacyPolicy.Restricted, PrivacySetting.GetPolicy());
+            WriteSetting("privacy.txt", "accepted");
+            Assert.Equal(PrivacyPolicy.None, PrivacySetting.GetPolicy());
+        }
+
+        [Fact]
+        public void BuiltInVoiceAppsMatchByProcessOrFriendlyName()
+        {
+            var audio = new AudioDetection();
+            Assert.True(audio.IsVoiceApp("Discord", null));
+            Assert.True(audio.IsVoiceApp("app", "Discord PTB"));
+            Assert.False(audio.IsVoiceApp("chrome", "Google Chrome"));
+            Assert.False(audio.IsVoiceApp(null, "Discord"));
+        }
+
+        [Fact]
+        public void VoiceAppsReadFromTheListReplaceTheBuiltInOnes()
+        {
+            File.WriteAllText("VoiceApps.json", "[\"mumble\"]");
+            var audio = new AudioDetection();
+            Assert.True(audio.IsVoiceApp("Mumble", null));
+            Assert.False(audio.IsVoiceApp("discord", null));
+        }
+
+        [Fact]
+        public void AnUnreadableVoiceListFallsBackToTheBuiltInOnes()
+        {
+            File.WriteAllText("VoiceApps.json", "{ not a list");
+            Assert.True(new AudioDetection().IsVoiceApp("discord", null));
+        }
+
+        [Fact]
+        public void GameSupportAppsMatchTheBuiltInOrTheListRead()
+        {
+            var builtIn = new GameSupport();
+            Assert.True(builtIn.IsGameSupportApp("Overwolf", null));
+            Assert.True(builtIn.IsGameSupportApp("ow-electron", "Overwolf Launcher"));
+            Assert.False(builtIn.IsGameSupportApp(null, "Overwolf"));
+
+            File.WriteAllText("GameSupportApps.json", "[\"medal\"]");
+            var read = new GameSupport();
+            Assert.True(read.IsGameSupportApp("app", "Medal Clips"));
+            Assert.False(read.IsGameSupportApp("overwolf", null));
+        }
+
+        [Fact]
+        public void RealTimeSectionsHaveSafeNamesAndKeepTheirMaxima()
+        {
+            var rt = new RTInfo();
+            List<RealTimePageSection> first = rt.GetSensorInfo(null);
+            Assert.NotEmpty(first);
+            var names = new HashSet<string>();
+            foreach (RealTimePageSection section in first)
+            {
+                Assert.Matches("^[A-Za-z][A-Za-z0-9 ]*$", section.SectionTitle);
+                foreach (RealTimePageSubsection sub in section.Subsections)
+                {
+                    Assert.Matches("^[A-Za-z][A-Za-z0-9 ]*$", sub.SubsectionTitle);
+                    Assert.True(names.Add(sub.SubsectionTitle), sub.SubsectionTitle + " twice");
+                    sub.MaxValue = "1000000000.0 " + sub.MaxValue.Split(' ')[1];
+                    foreach (CoreInfo core in sub.SubValues)
+                        core.MaxValue = "2000000000.0 " + core.MaxValue.Split(' ')[1];
+                }
+            }
+
+            foreach (RealTimePageSection section in rt.GetSensorInfo(first))
+                foreach (RealTimePageSubsection sub in section.Subsections)
+                {
+                    Assert.StartsWith("1000000000.0 ", sub.MaxValue);
+                    Assert.All(sub.SubValues, core => Assert.StartsWith("2000000000.0 ", core.MaxValue));
+                }
+        }
+    }
+}
