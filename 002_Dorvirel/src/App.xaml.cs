@@ -12,6 +12,9 @@ namespace Dorvirel
         /// </summary>
         private void Application_Startup(object sender, StartupEventArgs e)
         {
+            // upgradeapp starts the app with /noupgrade after a failed upgrade: no check this time.
+            if (System.Array.IndexOf(e.Args, "/noupgrade") >= 0)
+                CheckForUpgradeFlag.Set(false);
             MainWindow window = new MainWindow();
             window.Show();
         }
