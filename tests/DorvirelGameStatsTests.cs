@@ -79,7 +79,7 @@ namespace Norlevio.Tests
                 Assert.Equal(new[] { "5", "2", "150.0", "15:00", "25.5", "3" }, Rows(pubg).Select(r => r[3]));
         }
 
-        static LOLMatchStats Lol(string id, int day, long kills, long assists, long deaths, long alive, long earned, long spent) =>
+        static LOLMatchStats Lol(string id, int day, int kills, int assists, int deaths, long alive, long earned, long spent) =>
             new LOLMatchStats { MatchID = id, GameCreation = new DateTime(2024, 3, day), Kills = kills, Assists = assists,
                 Deaths = deaths, LongestTimeSpentLiving = alive, GoldEarned = earned, GoldSpent = spent };
 

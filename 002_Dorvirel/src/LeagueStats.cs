@@ -10,20 +10,15 @@ using Newtonsoft.Json.Linq;
 namespace Dorvirel
 {
     /// <summary>
-    /// One League of Legends match of the player, as kept in LOLMatchStats.json and sent to the
-    /// service ("lolmetrics").
+    /// One League of Legends match of the player (its result, and the figures the table compares),
+    /// as kept in LOLMatchStats.json and sent to the service ("lolmetrics").
     /// </summary>
-    public class LOLMatchStats
+    public class LOLMatchStats : LeagueMatchSummary
     {
         public string MatchID { get; set; }
         public DateTime GameCreation { get; set; }
         public long GameDuration { get; set; }
         public string GameMode { get; set; }
-        public string ChampionName { get; set; }
-        public bool Win { get; set; }
-        public long Kills { get; set; }
-        public long Assists { get; set; }
-        public long Deaths { get; set; }
         public long LongestTimeSpentLiving { get; set; }
         public long GoldEarned { get; set; }
         public long GoldSpent { get; set; }
@@ -276,11 +271,11 @@ namespace Dorvirel
                             GameCreation = DateTimeOffset.FromUnixTimeMilliseconds((long?)info["gameCreation"] ?? 0).LocalDateTime,
                             GameDuration = (long?)info["gameDuration"] ?? 0,
                             GameMode = info["gameMode"]?.ToString() ?? string.Empty,
-                            ChampionName = player["championName"]?.ToString() ?? string.Empty,
+                            ChampionId = (long?)player["championId"] ?? 0,
                             Win = (bool?)player["win"] ?? false,
-                            Kills = (long?)player["kills"] ?? 0,
-                            Assists = (long?)player["assists"] ?? 0,
-                            Deaths = (long?)player["deaths"] ?? 0,
+                            Kills = (int?)player["kills"] ?? 0,
+                            Assists = (int?)player["assists"] ?? 0,
+                            Deaths = (int?)player["deaths"] ?? 0,
                             LongestTimeSpentLiving = (long?)player["longestTimeSpentLiving"] ?? 0,
                             GoldEarned = (long?)player["goldEarned"] ?? 0,
                             GoldSpent = (long?)player["goldSpent"] ?? 0
