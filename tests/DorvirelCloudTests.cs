@@ -27,24 +27,60 @@ namespace Norlevio.Tests
             StartService();
             foreach (string command in new[] { "cloudcompdata", "cloudsystemdata", "getupgradeurl", "sendcomment", "pubgmetrics",
                 "comppubgmetrics", "performancesetting", "lolmetrics", "complolmetrics" })
-                Assert.Equal("failure", Send(command, "Beta"));
+                Assert.True(Fails(command));
+        }
+
+        static bool Fails(string command) =>
+            !ServiceInterface.SendCommandToService(command, "Beta", out string response, true) && response == "failure";
+
+        string[] BenchmarkDataReceived() => new[] { "systemmetrics", "systemdata", "session" }.SelectMany(CloudReceived).ToArray();
+
+        void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+                Thread.Sleep(100);
         }
 
         [Fact]
-        public void PubgMetricsSentComeBackAsTheirAverages()
+        public void BenchmarkDataIsSentOnlyWhileShared()
         {
             StartCloud();
-            StartService();
-            Send("pubgmetrics", JsonConvert.SerializeObject(new[] { new PUBGMatchStats { Kills = 2, DamageDealt = 100.5f, TimeSurvived = 600 } }));
-            Send("pubgmetrics", JsonConvert.SerializeObject(new[] { new PUBGMatchStats { Kills = 5, DamageDealt = 300f, TimeSurvived = 900 } }));
-            CompPUBGStats comp = JsonConvert.DeserializeObject<List<CompPUBGStats>>(Send("comppubgmetrics", " ")).Single();
-            Assert.Equal((3L, 200.25, 750L), (comp.Kills, comp.DamageDealt, comp.TimeSurvived));
+            PrivacySetting.SetPolicy(PrivacyPolicy.Restricted);
+            using (Process first = DorvirelServiceTests.StartSleep())
+            using (Process second = DorvirelServiceTests.StartSleep())
+                try
+                {
+                    DateTime start = DateTime.Now;
+                    File.WriteAllText(PCLabsMain.SessionsFileName, JsonConvert.SerializeObject(new[]
+                        { DorvirelServiceTests.Session(1, "sleep", first.Id, true, start, 0), DorvirelServiceTests.Session(2, "sleep", second.Id, true, start, 0) }));
+                    StartService();
+                    first.Kill();
+                    DorvirelServiceTests.Ended(1);
+                    Thread.Sleep(1000);
+                    Assert.Empty(BenchmarkDataReceived());
+
+                    PrivacySetting.SetPolicy(PrivacyPolicy.Open); // read at the next send
+                    second.Kill();
+                    WaitFor(() => CloudReceived("session").Length > 0);
+                    Assert.Equal(2, (int)JObject.Parse(CloudReceived("session").Single())["SessionID"]);
+
+                    StopService();
+                    StartService();
+                    WaitFor(() => CloudReceived("systemmetrics").Length > 0 && CloudReceived("systemdata").Length > 0);
+                    Assert.Equal(3, BenchmarkDataReceived().Length);
+                }
+                finally
+                {
+                    foreach (Process p in new[] { first, second })
+                        if (!p.HasExited) p.Kill();
+                }
         }
 
         [Fact]
         public void CompDataIsComputedFromTheGameSessionsThatEnded()
         {
             StartCloud();
+            PrivacySetting.SetPolicy(PrivacyPolicy.Open);
             DateTime start = DateTime.Now.AddMinutes(-10);
             using (Process game = DorvirelServiceTests.StartSleep())
             using (Process tool = DorvirelServiceTests.StartSleep())
@@ -61,7 +97,7 @@ namespace Norlevio.Tests
                     other.FriendlyName = "Sleep Tool"; // not a game
                     File.WriteAllText(PCLabsMain.SessionsFileName, JsonConvert.SerializeObject(new[] { played, other }));
                     StartService();
-                    Assert.Equal("failure", Send("cloudcompdata", ""));
+                    Assert.True(Fails("cloudcompdata"));
 
                     game.Kill();
                     tool.Kill();

@@ -63,6 +63,16 @@ namespace Norlevio.Tests
         }
 
         [Fact]
+        public void PubgTableFallsBackWhenTheServiceCannotCompare()
+        {
+            StartService(); // no cloudserver.txt: comppubgmetrics answers "failure"
+            StorePubgMatches();
+            var pubg = new PUBGStats();
+            Assert.True(pubg.UpdateTableData());
+            Assert.Equal(new[] { "-1", "-1", "-1.0", "-1.0" }, Rows(pubg).Where((r, i) => i != 3 && i != 5).Select(r => r[3]));
+        }
+
+        [Fact]
         public void PubgComparisonComesFromTheServiceAndIsKept()
         {
             StartCloud();

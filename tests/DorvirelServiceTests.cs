@@ -99,7 +99,7 @@ namespace Norlevio.Tests
 
             Assert.True(ServiceInterface.GetDataFromService("appclosing", out string closing));
             Assert.Equal("true", closing);
-            Assert.True(ServiceInterface.SendCommandToService("nosuchcommand", "", out string unknown, true));
+            Assert.False(ServiceInterface.SendCommandToService("nosuchcommand", "", out string unknown, true));
             Assert.Equal("failure", unknown);
         }
 

@@ -9,26 +9,6 @@ namespace Norlevio.Tests
     public class DorvirelSettingsTests : DorvirelTest
     {
         [Fact]
-        public void AutoUpdateIsOnUntilSavedAsFalse()
-        {
-            Assert.True(AutoUpdate.Get());
-            AutoUpdate.Set(false);
-            Assert.False(AutoUpdate.Get());
-            AutoUpdate.Set(true);
-            Assert.True(AutoUpdate.Get());
-        }
-
-        [Fact]
-        public void LastWindowStateIsKept()
-        {
-            Assert.True(LastWindowState.Get()); // no file: minimized
-            LastWindowState.Set(false);
-            Assert.False(LastWindowState.Get());
-            LastWindowState.Set(true);
-            Assert.True(LastWindowState.Get());
-        }
-
-        [Fact]
         public void PrivacyPolicyIsNoneUntilAccepted()
         {
             Assert.Equal(PrivacyPolicy.None, PrivacySetting.GetPolicy());

@@ -16,7 +16,7 @@ namespace Dorvirel
             "comppubgmetrics", "performancesetting", "lolmetrics", "complolmetrics"
         };
 
-        // Requests that feed the cloud's community data.
+        // Requests that feed the cloud's community data: sent only while the user shares benchmark data.
         private const string CloudMetricsRequest = "systemmetrics";
         private const string CloudSystemDataRequest = "systemdata";
         private const string CloudSessionRequest = "session";
@@ -29,8 +29,8 @@ namespace Dorvirel
 
         private void SendStartupDataToCloud(KeySystemMetrics metrics, List<PropAttributes> systemData)
         {
-            CloudServer.SendGenericRequest(metrics.GUID, CloudMetricsRequest, JsonConvert.SerializeObject(metrics), false);
-            CloudServer.SendGenericRequest(metrics.GUID, CloudSystemDataRequest, JsonConvert.SerializeObject(systemData), false);
+            SendBenchmarkData(metrics.GUID, CloudMetricsRequest, JsonConvert.SerializeObject(metrics));
+            SendBenchmarkData(metrics.GUID, CloudSystemDataRequest, JsonConvert.SerializeObject(systemData));
         }
 
         /// <summary>
@@ -47,7 +47,17 @@ namespace Dorvirel
             json["AvgCPU"] = session.GetAvgCPU();
             json["AvgGPU"] = session.GetAvgGPU();
             json["AvgMemory"] = session.GetMemoryUsed(metrics.ConvertMemoryToMB());
-            CloudServer.SendGenericRequest(metrics.GUID, CloudSessionRequest, json.ToString(Formatting.None), false);
+            SendBenchmarkData(metrics.GUID, CloudSessionRequest, json.ToString(Formatting.None));
+        }
+
+        /// <summary>
+        /// Sends benchmark data only while Settings' "Share benchmark data" is on (privacy.txt holds
+        /// Open), read at each send.
+        /// </summary>
+        private static void SendBenchmarkData(string guid, string request, string data)
+        {
+            if (PrivacySetting.GetPolicy() == PrivacyPolicy.Open)
+                CloudServer.SendGenericRequest(guid, request, data, false);
         }
     }
 }

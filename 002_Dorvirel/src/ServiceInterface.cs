@@ -57,8 +57,8 @@ namespace Dorvirel
         }
 
         /// <summary>
-        /// False when the service cannot be reached; the service itself answers "failure" when the
-        /// command fails. With waitForResponse false no reply is read and response is "".
+        /// False when the service cannot be reached or answers "failure" (the command failed); the
+        /// response is then "failure". With waitForResponse false no reply is read and response is "".
         /// </summary>
         public static bool SendCommandToService(string command, string data, out string response, bool waitForResponse)
         {
@@ -83,7 +83,7 @@ namespace Dorvirel
                         if (line != null)
                         {
                             response = JsonConvert.DeserializeObject<string>(line);
-                            return true;
+                            return response != "failure";
                         }
                     }
                     catch (Exception ex)
