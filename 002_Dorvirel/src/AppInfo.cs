@@ -129,6 +129,13 @@ namespace Dorvirel
             BytesSent += other.BytesSent;
             BytesReceived += other.BytesReceived;
             AudioActiveCount += other.AudioActiveCount;
+            OnBatteryCount += other.OnBatteryCount;
+            OnBatterySamples += other.OnBatterySamples;
+            // Readings of the machine, not sums: the sessions come in start order, so other is the later one.
+            totalProcesses = other.totalProcesses;
+            totalServices = other.totalServices;
+            totalAppsInstalled = other.totalAppsInstalled;
+            totalTempFileSize = other.totalTempFileSize;
         }
     }
 

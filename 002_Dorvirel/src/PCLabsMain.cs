@@ -305,16 +305,17 @@ namespace Dorvirel
         {
             try
             {
+                // Read before a new session is made, so that no session exists without a sample.
+                TimeSpan cpuTime = process.TotalProcessorTime;
+                double memory = process.WorkingSet64 / (1024.0 * 1024.0);
                 AppInfoExtended s = sessions.Find(x => x.IsRunning && x.ProcessID == process.Id && x.Name == process.ProcessName) ?? NewSession(process, now);
 
                 // CPU % since the previous sample (the first one: since the process started).
-                TimeSpan cpuTime = process.TotalProcessorTime;
                 if (!lastCpu.TryGetValue(process.Id, out Tuple<TimeSpan, DateTime> last))
                     last = Tuple.Create(TimeSpan.Zero, s.Starttime);
                 lastCpu[process.Id] = Tuple.Create(cpuTime, now);
                 double elapsed = (now - last.Item2).TotalMilliseconds * Environment.ProcessorCount;
                 double cpu = elapsed > 0 ? Math.Min(100, (cpuTime - last.Item1).TotalMilliseconds * 100 / elapsed) : 0;
-                double memory = process.WorkingSet64 / (1024.0 * 1024.0);
 
                 s.Samples++;
                 s.CPU += cpu;
