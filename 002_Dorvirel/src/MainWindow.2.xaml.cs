@@ -469,11 +469,14 @@ namespace Dorvirel
 
             try
             {
-                FillRTTable(false);
-                // Tick is added on every call and never removed. Calling this more than once would
-                // run Timer_Tick several times per interval.
+                // The table is built and Tick attached on the first visit; every visit starts the timer.
+                if (!bRTTabBuilt)
+                {
+                    FillRTTable(false);
+                    timer.Tick += Timer_Tick;
+                    bRTTabBuilt = true;
+                }
                 timer.Interval = TimeSpan.FromSeconds(1);
-                timer.Tick += Timer_Tick;
                 timer.Start();
             }
             catch (Exception e)

@@ -90,13 +90,12 @@ namespace Dorvirel
 
             try
             {
-                // Only one Delete branch can run: every tab but Real Time deletes the Real Time
-                // tab, and the Real Time tab deletes the Apps tab.
+                // Each tab that is not selected is deleted (its timer stopped), so only the shown tab refreshes.
                 if (!SelectedTab.Contains("RealTime"))//This tab changes every second, so initialize  when it's selected
                     DeleteRTTab();
-                else if (!SelectedTab.Contains("AppsTab"))//This is only called when games are installed/changed.  Initialize on show
+                if (!SelectedTab.Contains("AppsTab"))//This is only called when games are installed/changed.  Initialize on show
                     DeleteAppsTab();
-                else if (!SelectedTab.Contains("OverviewTab"))//This is only called when games are installed/changed.  Initialize on show
+                if (!SelectedTab.Contains("OverviewTab"))//This is only called when games are installed/changed.  Initialize on show
                     DeleteOverviewTab();
 
 

@@ -608,6 +608,7 @@ namespace Dorvirel {
 
         RTInfo rtInfo = new RTInfo();
         DispatcherTimer timer = new DispatcherTimer();
+        bool bRTTabBuilt = false; // the Real Time table and its Tick handler are set up once
         int SampleRate = 1000;
         int TickCount = 0; //event ticks
 
@@ -683,7 +684,7 @@ namespace Dorvirel {
             {
                 if (_process.Id != currPID)
                 {
-                    return; // Do nothing it is already open...
+                    System.Environment.Exit(0); // It is already open: this start ends without a window.
                 }
             }
 

@@ -148,8 +148,7 @@ namespace Dorvirel
                         };
                         AnalysisSuggestedActionsList.Children.Add(t);
                         // The name is registered in the window's name scope so the placeholder can
-                        // be found by FindName. RegisterName throws if that name is already
-                        // registered in this scope.
+                        // be found by FindName; setupAnalysisPage unregisters it when it clears the lists.
                         RegisterName(t.Name, t);
                     }
 

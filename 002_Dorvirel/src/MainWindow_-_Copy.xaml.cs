@@ -471,6 +471,9 @@ namespace Dorvirel
                 list.Children.Clear();
                 list.RowDefinitions.Clear();
             }
+            // The placeholder of an emptied list goes with it, so that its name can be registered again.
+            if (FindName("AnalysisSuggestedActionEmpty") != null)
+                UnregisterName("AnalysisSuggestedActionEmpty");
 
             Optimizations op = new Optimizations();
             suggestions = op.FindOptimizations();
