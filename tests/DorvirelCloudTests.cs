@@ -35,6 +35,7 @@ namespace Norlevio.Tests
 
         string[] BenchmarkDataReceived() => new[] { "systemmetrics", "systemdata", "session" }.SelectMany(CloudReceived).ToArray();
 
+        /// <summary>Waits (up to 30 s) until the cloud has received what the condition asks for.</summary>
         void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 300 && !condition(); i++)
@@ -103,8 +104,7 @@ namespace Norlevio.Tests
                     tool.Kill();
                     int duration = DorvirelServiceTests.Ended(1).Duration;
                     DorvirelServiceTests.Ended(2);
-                    for (int i = 0; i < 100 && CloudReceived("session").Length < 2; i++)
-                        Thread.Sleep(100);
+                    WaitFor(() => CloudReceived("session").Length >= 2);
                     List<CompGameMetrics> comp = JsonConvert.DeserializeObject<List<CompGameMetrics>>(Send("cloudcompdata", ""));
                     Assert.Equal(new[] { "sleep", "All Games" }, comp.Select(c => c.GameName));
                     Assert.All(comp, c => Assert.Equal((90, 25.0, duration, duration), (c.FPS, c.CPU, c.GameTime, c.AllGamesTime)));
@@ -134,8 +134,7 @@ namespace Norlevio.Tests
 
         List<PerformanceSetting>[] SentSettings(int count)
         {
-            for (int i = 0; i < 100 && CloudReceived("performancesetting").Length < count; i++)
-                Thread.Sleep(100);
+            WaitFor(() => CloudReceived("performancesetting").Length >= count);
             return CloudReceived("performancesetting").Select(JsonConvert.DeserializeObject<List<PerformanceSetting>>).ToArray();
         }
 
