@@ -22,7 +22,7 @@ namespace Norlevio.Tests
         readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "norlevio-" + Guid.NewGuid().ToString("N"))).FullName;
         readonly string app;
         readonly string createdKey; // topmost part of AppKey that did not exist before the test
-        readonly object oldPath;
+        readonly object oldExe, oldPath;
 
         public CompanionProgramsTests()
         {
@@ -37,28 +37,31 @@ namespace Norlevio.Tests
                     if (k == null) { createdKey = key; return; }
             }
             using (RegistryKey k = Registry.LocalMachine.OpenSubKey(AppKey))
+            {
+                oldExe = k.GetValue("");
                 oldPath = k.GetValue("Path");
+            }
         }
 
         public void Dispose()
         {
             if (createdKey != null)
                 Registry.LocalMachine.DeleteSubKeyTree(createdKey, false);
-            else if (oldPath != null)
-                SetPath(oldPath);
             else
-                using (RegistryKey k = Registry.LocalMachine.OpenSubKey(AppKey, true))
-                    k.DeleteValue("Path", false);
+                SetValues(oldExe, oldPath);
             Directory.Delete(dir, true);
         }
 
-        void Register() => SetPath(app);
+        /// <summary>Registers the app as an installer does: the executable in the default value, its folder in "Path".</summary>
+        void Register() => SetValues(app, dir);
 
-        static void SetPath(object value)
+        /// <summary>Sets the default and "Path" values; a null value is deleted.</summary>
+        static void SetValues(object exe, object folder)
         {
             using (RegistryKey k = Registry.LocalMachine.CreateSubKey(AppKey))
             {
-                k.SetValue("Path", value);
+                foreach (var (name, value) in new[] { ("", exe), ("Path", folder) })
+                    if (value != null) k.SetValue(name, value); else k.DeleteValue(name, false);
                 k.Flush(); // Mono writes its registry files on Flush, else seconds later
             }
         }

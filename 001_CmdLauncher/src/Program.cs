@@ -19,10 +19,13 @@ namespace CmdLauncher
             string installPath = null;
             string keyPath = $@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\{appName}.exe";
             // OpenSubKey returns null when the key is absent, and opens it read-only.
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(keyPath);
-            if (rk != null)
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(keyPath))
             {
-                installPath = rk.GetValue("Path")?.ToString();
+                if (rk != null)
+                {
+                    // The key's default value holds the executable; "Path" holds its folder.
+                    installPath = rk.GetValue("")?.ToString();
+                }
             }
             return installPath;
         }

@@ -28,12 +28,14 @@ namespace NorlevioLauncher
             string installedDirectory = null;
             string key =
                 @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + appName + ".exe";
-            RegistryKey localMachineKey = Registry.LocalMachine.OpenSubKey(key);
-
-            if (localMachineKey != null)
+            using (RegistryKey localMachineKey = Registry.LocalMachine.OpenSubKey(key))
             {
-                // Reads the "Path" value; null when the value is absent.
-                installedDirectory = localMachineKey.GetValue("Path")?.ToString();
+                if (localMachineKey != null)
+                {
+                    // Reads the default value, which holds the executable ("Path" holds its folder);
+                    // null when the value is absent.
+                    installedDirectory = localMachineKey.GetValue("")?.ToString();
+                }
             }
   
             return installedDirectory;

@@ -45,8 +45,8 @@ namespace upgradeapp
             {
                 if (key != null)
                 {
-                    // The "Path" value holds the application's folder
-                    appDirectory = key.GetValue("Path").ToString();
+                    // The default value holds the application's executable; "Path" holds its folder
+                    appDirectory = key.GetValue("").ToString();
                 }
             }
 
