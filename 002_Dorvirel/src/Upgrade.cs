@@ -45,7 +45,6 @@ namespace Dorvirel
                 else
                 {
                     result = MessageBoxResult.Yes;
-                    result = MessageBox.Show("Upgrade found " + upgradeInfo.Filename + ".  Do you want to upgrade?", "Upgrade", MessageBoxButton.YesNo, MessageBoxImage.Question);
                 }
                 if (result == MessageBoxResult.Yes)
                 {
@@ -110,8 +109,8 @@ namespace Dorvirel
                 byte[] fileBytes = File.ReadAllBytes(installerFilePath);
                 X509Certificate2 cert = new X509Certificate2(fileBytes);
 
-                // Check if the certificate is valid
-                if (cert.Verify())
+                // Check that the certificate is valid and that the file is intact and from our publisher
+                if (cert.Verify() && InstallerSignature.IsFromOwnPublisher(installerFilePath))
                 {
                     Logger.Log("Installer package verified: " + installerFilePath);
                     result = true;

@@ -319,7 +319,8 @@ namespace upgradeapp
         /// <summary>
         /// Method to validate the installer package file
         /// - Read the signing certificate from the installer package
-        /// - Check that the certificate chain verifies
+        /// - Check that the certificate chain verifies, and that the file's signature is intact
+        ///   and from the publisher that signed this program
         /// </summary>
         /// <param name="installerFilePath"></param>
         /// <returns></returns>
@@ -335,8 +336,8 @@ namespace upgradeapp
                 // Parse the certificate
                 X509Certificate2 cert = new X509Certificate2(fileBytes);
 
-                // Verify the certificate signature
-                if (cert.Verify())
+                // Verify the certificate signature, the file's signature and its publisher
+                if (cert.Verify() && InstallerSignature.IsFromOwnPublisher(installerFilePath))
                 {
                     Logger.Log("Installer package verified: " + installerFilePath);
                     ok = true;
