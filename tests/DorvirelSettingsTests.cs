@@ -1,11 +1,15 @@
 using System.Collections.Generic;
 using System.IO;
 using Dorvirel;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Norlevio.Tests
 {
-    /// <summary>Settings kept between starts, the voice and game-support app lists, and the Real Time readings.</summary>
+    /// <summary>
+    /// Settings kept between starts, the voice and game-support app lists, the Real Time readings, and the
+    /// mouse setting that the Analysis tab fixes.
+    /// </summary>
     public class DorvirelSettingsTests : DorvirelTest
     {
         [Fact]
@@ -84,6 +88,31 @@ namespace Norlevio.Tests
                     Assert.StartsWith("1000000000.0 ", sub.MaxValue);
                     Assert.All(sub.SubValues, core => Assert.StartsWith("2000000000.0 ", core.MaxValue));
                 }
+        }
+
+        [Fact]
+        public void PointerPrecisionIsTheMouseSpeedFlagAndItsFixTurnsItOff()
+        {
+            const string Mouse = @"HKEY_CURRENT_USER\Control Panel\Mouse";
+            object before = Registry.GetValue(Mouse, "MouseSpeed", null);
+            try
+            {
+                Registry.SetValue(Mouse, "MouseSpeed", "0");
+                Assert.Equal("Off", new PointerPrecision().GetPerformanceSetting().SettingValue);
+                Registry.SetValue(Mouse, "MouseSpeed", "1");
+                var suggestion = new PointerPrecision();
+                Assert.Equal("On", suggestion.GetPerformanceSetting().SettingValue);
+                suggestion.ActionFunction(); // the Fix button
+                Assert.Equal("0", Registry.GetValue(Mouse, "MouseSpeed", null));
+            }
+            finally
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Control Panel\Mouse"))
+                {
+                    if (before == null) key.DeleteValue("MouseSpeed", false);
+                    else key.SetValue("MouseSpeed", before);
+                }
+            }
         }
     }
 }

@@ -123,8 +123,8 @@ namespace Dorvirel
 
 
                 // Rating items are listed from 5 down to 1, so index 0 gives 5 and index 4 gives
-                // 1. With nothing selected the index is -1, giving 6.
-                b.Rating = 5 - comboRating.SelectedIndex;
+                // 1. With nothing selected the index is -1, giving 0: not rated.
+                b.Rating = comboRating.SelectedIndex < 0 ? 0 : 5 - comboRating.SelectedIndex;
 
 
                 b.Email = EmailText.Text;

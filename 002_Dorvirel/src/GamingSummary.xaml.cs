@@ -113,7 +113,7 @@ namespace Dorvirel
 
                 
                 //populate graph data
-                latencyData.Add((double)(app.Latency / app.LatencySamples));
+                latencyData.Add((double)app.Latency / app.LatencySamples);
             }
 
             //calc latency stats
@@ -302,12 +302,12 @@ namespace Dorvirel
                 System.Threading.Thread.Sleep(1000);
                 playerGameStats = dota2Stats.GetPlayerStatsList();
 
-                // Index 0 is the most recent match after the sort below. This works only because
-                // the drop-down lists matches in the same newest-first order, so the combo index
-                // and the list index line up.
+                // Index 0 is the most recent match after the sort below. The drop-down lists matches
+                // in the same newest-first order, so the combo index and the list index line up;
+                // when it was filled with sessions instead, an index past the matches keeps 0.
                 int selectedComboItem = 0;
 
-                if(comboBox.SelectedItem != null)
+                if(comboBox.SelectedItem != null && playerGameStats != null && comboBox.SelectedIndex < playerGameStats.Count)
                 {
                     selectedComboItem = comboBox.SelectedIndex;
                 }
@@ -979,8 +979,8 @@ namespace Dorvirel
 
                     default:
                         // Rows without a case, such as Win, Last 10 Games and Win Pct, show a
-                        // single placeholder line. The list is not cleared first, so these
-                        // placeholder lines pile up on repeated clicks.
+                        // single placeholder line in place of the list.
+                        SessionsListView.Items.Clear();
                         SessionsListView.Items.Add(new
                         {
                             Id = " ",

@@ -72,7 +72,7 @@ namespace Dorvirel
 		}
 
 		public static readonly DependencyProperty DirectionProperty =
-		   DependencyProperty.Register("Direction", typeof(SweepDirection), typeof(GaugeMarkersOverlay), new UIPropertyMetadata(SweepDirection.Clockwise));
+		   DependencyProperty.Register("Direction", typeof(SweepDirection), typeof(GaugeMarkersOverlay), new UIPropertyMetadata(SweepDirection.Clockwise, UpdateMarkers));
 
 		public SweepDirection Direction
 		{
@@ -187,9 +187,9 @@ namespace Dorvirel
 		}
 
 		/// <summary>
-		/// Maps a value to a point on an ellipse inset by StrokeThickness. MinValue is not
-		/// subtracted, so the angle is measured from zero. With MaxValue 90, MinValue 0 and
-		/// rotation 90, a value of 45 lands near 270 degrees.
+		/// Maps a value to a point on an ellipse inset by StrokeThickness and centred on the render
+		/// centre. The angle is measured from MinValue. With MaxValue 90, MinValue 0 and rotation
+		/// 90, a value of 45 lands near 270 degrees.
 		/// </summary>
 		private Point GetPointOnArc(double value, double minValue, double maxValue, SweepDirection sweep)
 		{
@@ -197,7 +197,7 @@ namespace Dorvirel
 			// point on the arc that is at radius degrees
 
 			// 359.999 is the max arc for the graph
-			double temp = 359.999 * (value / (maxValue - minValue));
+			double temp = 359.999 * ((value - minValue) / (maxValue - minValue));
 			// get the rotate amount
 			double angle = temp + OriginRotationDegrees;
 			// convert to radians
@@ -207,7 +207,7 @@ namespace Dorvirel
 			var radius_x = (RenderSize.Width - StrokeThickness) / 2.0;
 			var radius_y = (RenderSize.Height - StrokeThickness) / 2.0;
 
-			var x = radius_x + (radius_x * Math.Cos(radAngle));
+			var x = RenderSize.Width / 2.0 + (radius_x * Math.Cos(radAngle));
 			var y = radius_y * Math.Sin(radAngle);
 
 			// WPF's y axis points down, so adding the sine runs clockwise on screen.
@@ -215,11 +215,11 @@ namespace Dorvirel
 			// gives the bottom centre and counterclockwise gives the top.
 			if (sweep == SweepDirection.Counterclockwise)
 			{
-				y = radius_y - y;
+				y = RenderSize.Height / 2.0 - y;
 			}
 			else
 			{
-				y = radius_y + y;
+				y = RenderSize.Height / 2.0 + y;
 			}
 
 			return new Point(x, y);

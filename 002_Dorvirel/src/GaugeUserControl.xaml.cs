@@ -56,8 +56,9 @@ namespace Dorvirel
 		public GaugeUserControl()
 		{
 			InitializeComponent();
-			// Bindings in the control's own XAML resolve against these properties.
-			DataContext = this;
+			// Bindings in the control's own XAML resolve against these properties; the control's own
+			// DataContext stays inherited, so a host's bindings resolve against its view model.
+			LayoutRoot.DataContext = this;
 		}
 
 		/// <summary>

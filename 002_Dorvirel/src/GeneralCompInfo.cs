@@ -65,11 +65,11 @@ namespace Dorvirel
         public static bool RefreshCompInfo()
         {
 
-            int tmpprocess = GetTotalProcesses();
-            int totalservices=GetTotalServices();
-            int totalapps=GetTotalAppsInstalled();
-            long totaltmp=GetTotalTemporaryFileSize();
-            bool isBattery=IsRunningOnBattery();
+            totalProcesses = GetTotalProcesses();
+            totalServices=GetTotalServices();
+            totalAppsInstalled=GetTotalAppsInstalled();
+            totalTemporaryFileSize=GetTotalTemporaryFileSize();
+            isRunningOnBattery=IsRunningOnBattery();
 
             return true;
         }
@@ -103,9 +103,16 @@ namespace Dorvirel
             // Loop through each file in the directory
             foreach (string file in files)
             {
-                // Get the size of the file and add it to the total size
+                // Get the size of the file and add it to the total size; a file deleted since the
+                // listing no longer counts
                 FileInfo fileInfo = new FileInfo(file);
-                totalSize += fileInfo.Length;
+                try
+                {
+                    totalSize += fileInfo.Length;
+                }
+                catch (FileNotFoundException)
+                {
+                }
             }
             // Return the total size of the temporary files directory
             return totalSize;

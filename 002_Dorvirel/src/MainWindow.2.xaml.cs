@@ -149,16 +149,15 @@ namespace Dorvirel
                     // branch puts it back to zero but leaves the info grid cleared and empty until
                     // the next redraw.
                     currentSystemPerformancePage--;
-                    // Hiding Back on page zero runs even when the page has been pushed below zero.
-                    // In that case nothing is hidden and no content is drawn.
+                    // Leaving a page for the one before it always leaves a page after it.
+                    seeMoreButton.Visibility = Visibility.Visible;
                     if (this.currentSystemPerformancePage == 0)
                     {
                         backButton.Visibility = Visibility.Collapsed;
                         seeMoreButton.Visibility = Visibility.Visible;
                     }
                     // The old gauges are cleared before Update_All(false) is called to redraw the
-                    // chosen page. The column definitions are not cleared, so each redraw leaves
-                    // displayOverviewInfo adding more columns.
+                    // chosen page.
                     overviewInfoGrid.Children.Clear();
                     if (this.currentSystemPerformancePage >= 0)
                         Update_All(false);
@@ -169,12 +168,11 @@ namespace Dorvirel
                 seeMoreButton.MouseDown += (object sender, MouseButtonEventArgs e) =>
                 {
                     // This mirrors the Back handler. With three views, going 0 to 1 shows both
-                    // links only if Back was already made visible, and going 1 to 2 hides See
-                    // More. Going past the end clamps to Count - 1 and leaves the grid empty.
+                    // links, and going 1 to 2 hides See More. Going past the end clamps to
+                    // Count - 1 and leaves the grid empty.
                     currentSystemPerformancePage++;
-                    // Neither handler shows the opposite link when leaving an end page. So See
-                    // More is not made visible again after Back moves off the last page, unless
-                    // the page reaches zero.
+                    // Leaving a page for the one after it always leaves a page before it.
+                    backButton.Visibility = Visibility.Visible;
                     if (this.currentSystemPerformancePage == pageData.Views.Count - 1)
                     {
                         seeMoreButton.Visibility = Visibility.Collapsed;
@@ -221,9 +219,9 @@ namespace Dorvirel
                     //--------------------------------------------------------------------------------
                     ColumnDefinition column = new ColumnDefinition();
                     column.Width = new GridLength(245);
-                    // A column is added on every call and never removed. Repeated redraws into the
-                    // same grid therefore grow ColumnDefinitions, although only columns 0 to 2 are
-                    // used.
+                    // The columns of the previous draw are removed before the first one is added.
+                    if (index == 0)
+                        grid.ColumnDefinitions.Clear();
                     grid.ColumnDefinitions.Add(column);
                     GaugeUserControl gauge = new GaugeUserControl();
                     // Element names come from NormalizeString of the gauge label. Two views with
@@ -478,6 +476,7 @@ namespace Dorvirel
                 }
                 timer.Interval = TimeSpan.FromSeconds(1);
                 timer.Start();
+                success = true;
             }
             catch (Exception e)
             {

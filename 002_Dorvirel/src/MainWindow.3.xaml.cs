@@ -198,10 +198,11 @@ namespace Dorvirel
         private void LoadRtfResource()
         {
             var uri = new Uri("pack://application:,,,/helpfile.rtf");
-            var resourceStream = Application.GetResourceStream(uri).Stream;
-
-            var textRange = new TextRange(rtbHelp.Document.ContentStart, rtbHelp.Document.ContentEnd);
-            textRange.Load(resourceStream, DataFormats.Rtf);
+            using (var resourceStream = Application.GetResourceStream(uri).Stream)
+            {
+                var textRange = new TextRange(rtbHelp.Document.ContentStart, rtbHelp.Document.ContentEnd);
+                textRange.Load(resourceStream, DataFormats.Rtf);
+            }
         }
 
         private void MainWindow_KeyDown(object sender, KeyEventArgs e)
@@ -1116,9 +1117,8 @@ namespace Dorvirel
         }
 
 		/// <summary>
-		/// Disposes the tray icon and then tells the service the app is closing. If the service
-		/// call fails, the method returns without exiting and the process keeps running with no
-		/// tray icon. This path reads trayIcon without the null check used elsewhere.
+		/// Disposes the tray icon, tells the service the app is closing and exits, whether or not
+		/// the service answered. This path reads trayIcon without the null check used elsewhere.
 		/// </summary>
 		private void CloseApplication()
         {
@@ -1130,10 +1130,7 @@ namespace Dorvirel
                 trayIcon = null;
             }
             string response = "";
-            if(!ServiceInterface.GetDataFromService("appclosing", out response))
-            {
-                return;
-            }
+            ServiceInterface.GetDataFromService("appclosing", out response);
             Environment.Exit(0);
 
         }

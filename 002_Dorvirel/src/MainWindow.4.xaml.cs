@@ -118,7 +118,7 @@ namespace Dorvirel
 
                         UpdateControlText("SSGMGPUName", null, compMetrics.GPUName);
                         UpdateControlText("SSGMGPUMemory", null,  compMetrics.GPUVideoMemory);
-                        UpdateControlText("SSGMGPUVideoResolution", "1920x1080",  compMetrics.GPUVideoResolution);
+                        UpdateControlText("SSGMGPUVideoResolution", null,  compMetrics.GPUVideoResolution);
                         UpdateControlText("SSGMGPUVideoRefreshRate", compMetrics.GPURefreshRate[0].Description + " Hz", compMetrics.GPURefreshRate);
 
                         UpdateControlText("SSGMRam", null,  compMetrics.TotalPhysicalMemory);
@@ -383,7 +383,7 @@ namespace Dorvirel
                             if (app.IsGame())
                             {
                                 if (app.IsRunning)
-                                    runningApp = app.FriendlyName;
+                                    runningApp = app.Name;
 
                                 foreach (AppInfoExtended enumApp in ConsolidatedList)
                                 {
@@ -565,7 +565,7 @@ namespace Dorvirel
                 {
                     return;
                 }
-            
+            }
 
             //Now let's populate the system metrics on refresh
             string metrics = "";
@@ -615,7 +615,6 @@ namespace Dorvirel
                 catch (Exception ex)
                 {
                 }
-            }
         }
 
         /// <summary>

@@ -672,7 +672,7 @@ namespace Dorvirel
                 new object[] { "Scale", MyScale, CompScale },
                 new object[] { "Brightness", MyBrightness, CompBrightness });
             Rows(PerformanceSettingsGrid,
-                new object[] { "Game", "Today", "60 Days", "Sessions", "Competition" },
+                new object[] { "Game", "Today", "30 Days", "Sessions", "Competition" },
                 new object[] { ATName1, ATToday1, AT30Day1, ATSessions1, ATCompAvg1 },
                 new object[] { ATName2, ATToday2, AT30Day2, ATSessions2, ATCompAvg2 },
                 new object[] { ATName3, ATToday3, AT30Day3, ATSessions3, ATCompAvg3 },

@@ -253,7 +253,7 @@ namespace Dorvirel {
                         i0++;
                         //Core Info start at 1
                         TextBlock subCurrentTextBlock = (TextBlock)FindName(NormalizeString(subsection.SubsectionTitle) + "_SubValue_Current_Value_" + i0.ToString());
-                        if (subCurrentTextBlock == null) return;
+                        if (subCurrentTextBlock == null) break;
                         subCurrentTextBlock.Text = coreInfo.CurrentValue;
 
                         TextBlock subMaxTextBlock = (TextBlock)FindName(NormalizeString(subsection.SubsectionTitle) + "_SubValue_Max_Value_" + i0.ToString());
@@ -619,7 +619,7 @@ namespace Dorvirel {
 
         PGPTitles DefaultTitles = new PGPTitles(
             new[] { "PGPCol1", "PGPCol2", "PGPCol3", "PGPCol4" },
-            new[] { "Time Played \n Today", "Total Time Played \n (60 Days)", "Total Sessions Played", "Competition \nTotal Time Played\n (60 Days)" },
+            new[] { "Time Played \n Today", "Total Time Played \n (30 Days)", "Total Sessions Played", "Competition \nTotal Time Played\n (60 Days)" },
             new string[] { },
             new string[] { });
 
@@ -693,10 +693,11 @@ namespace Dorvirel {
             {
                 //Clear the log file if too big
                 System.IO.FileInfo fi = new System.IO.FileInfo(txtFilePath);
-                if (fi.Length > 10000000) //10 MB
+                if (fi.Exists && fi.Length > 10000000) //10 MB
                     System.IO.File.Delete(txtFilePath);
 
-                System.IO.StreamWriter sw = new System.IO.StreamWriter(txtFilePath);
+                System.IO.StreamWriter sw = new System.IO.StreamWriter(txtFilePath, true);
+                sw.AutoFlush = true;
                 Console.SetOut(sw);
                 Console.SetError(sw);
             }

@@ -537,7 +537,7 @@ namespace Dorvirel
                 {
                     Logger.Log("Update all: Current game:" + Current_Game + " Active Game:" + sActiveGame);
                     Current_Game = sActiveGame;
-                    Game_Selection.SelectedItem = sActiveGame;
+                    LoadComboBox(false); // lists the new game and selects it by its shown name
                 }
 
                 if (Game_Selection.SelectedItem != null)

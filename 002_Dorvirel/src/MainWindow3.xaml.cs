@@ -110,7 +110,6 @@ namespace Dorvirel
                     AddRandoGraph(appSummary1.Memory, 2, 4);
                     AddRandoGraph(appSummary1.GPU, 2, 4);
                     AddRandoGraph(appSummary1.FPS, 2, 4);
-                    appSummaryList1.Insert(0, appSummary1);
                     return appSummaryList1;
                 }
                 for (int index = this.appInfoExtendedList.Count - 1; index >= 0; --index)
@@ -198,7 +197,6 @@ namespace Dorvirel
                     AddRandoGraph(appSummary1.Memory, 2, 4);
                     AddRandoGraph(appSummary1.GPU, 2, 4);
                     AddRandoGraph(appSummary1.FPS, 2, 4);
-                    appSummaryList1.Insert(0, appSummary1);
                 }
             }
             catch (Exception ex)
@@ -281,13 +279,13 @@ namespace Dorvirel
 
         /// <summary>
         /// Compares calendar dates only, ignoring time of day. Abs makes future dates count the
-        /// same as past ones, and the limit checked is 90 days.
+        /// same as past ones.
         /// </summary>
         private static bool IsWithin30Days(DateTime date)
         {
             DateTime now2 = DateTime.Today;
             DateTime date1 = date.Date;
-            return Abs((now2 - date1).TotalDays) <= 90.0;
+            return Abs((now2 - date1).TotalDays) <= 30.0;
         }
 
         /// <summary>
@@ -421,6 +419,7 @@ namespace Dorvirel
 
                     this.Game_Selection.Items.Add((object)"All Games");
                     this.Game_Selection.SelectedIndex = 0;
+                    this.bInitializingComboBoxes = false;
                     return strReturn;
                 }
                 foreach (AppInfoExtended appsummary in this.ConsolidatedList)

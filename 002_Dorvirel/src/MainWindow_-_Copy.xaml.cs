@@ -503,8 +503,9 @@ namespace Dorvirel
             }
 
  
-            // The share of actions already enabled, truncated. For example, 3 of 4 gives 75.
-            int percent = (int)((ActionCountComplete / ActionCount) * 100);
+            // The share of actions already enabled, truncated. For example, 3 of 4 gives 75; with
+            // no actions there is nothing left to do, which gives 100.
+            int percent = ActionCount > 0 ? (int)((ActionCountComplete / ActionCount) * 100) : 100;
             setOptimizationPercent(percent);
             addSuggestedGames("RocketLeague");
             addSuggestedGames("Fortnite");

@@ -47,8 +47,8 @@ namespace Dorvirel
                         if (mouseSpeedValue != null)
                         {
                             int mouseSpeed = Convert.ToInt32(mouseSpeedValue);
-                            // Enhanced Pointer Precision is disabled if the mouse speed is 10 percent, and enabled for everything else
-                            return mouseSpeed != 10;
+                            // MouseSpeed is the Enhanced Pointer Precision flag: 0 is off, anything else on
+                            return mouseSpeed != 0;
                         }
                     }
                 }
@@ -77,8 +77,8 @@ namespace Dorvirel
                         {
                             int mouseSpeed = Convert.ToInt32(mouseSpeedValue);
                                
-                            // Enhanced Pointer Precision is disabled if the mouse speed is 10 percent, and enabled for everything else
-                            mouseSpeedValue = 10;
+                            // Enhanced Pointer Precision is disabled when the flag is 0, kept as the string Windows stores
+                            mouseSpeedValue = "0";
                             mouseKey.SetValue("MouseSpeed", mouseSpeedValue);
                             return true;
                         }

@@ -7,6 +7,7 @@ namespace Dorvirel
     class PowerProfile: Suggestion
     {
         static string highperformanceprofile;
+        static Dictionary<string, string> schemeGuids = new Dictionary<string, string>(); // scheme name -> GUID, from powercfg /l
         public PowerProfile()
         {
             string powerprofile = "";
@@ -47,7 +48,7 @@ namespace Dorvirel
             {
                 foreach (string p in profiles)
                 {
-                    if (p == "High Performance" || p == "Alienware")
+                    if (string.Equals(p, "High Performance", StringComparison.OrdinalIgnoreCase) || p == "Alienware")
                     {
                         highperformanceprofile = p;
                         break;
@@ -108,7 +109,8 @@ namespace Dorvirel
             {
                 string line = process.StandardOutput.ReadLine();
 
-                if (line.StartsWith("GUID"))
+                // "Power Scheme GUID: <guid>  (<name>)", with a trailing * on the active scheme
+                if (line.Contains("GUID:"))
                 {
                     int startIndex = line.IndexOf("(");
                     int endIndex = line.LastIndexOf(")");
@@ -117,6 +119,8 @@ namespace Dorvirel
                     {
                         string profile = line.Substring(startIndex + 1, endIndex - startIndex - 1).Trim();
                         profiles.Add(profile);
+                        int guidStart = line.IndexOf(":") + 1;
+                        schemeGuids[profile] = line.Substring(guidStart, startIndex - guidStart).Trim();
                     }
                 }
             }
@@ -130,7 +134,7 @@ namespace Dorvirel
         {
             Process process = new Process();
             process.StartInfo.FileName = "powercfg.exe";
-            process.StartInfo.Arguments = "/s " + powerProfile;
+            process.StartInfo.Arguments = "/s " + schemeGuids[powerProfile]; // powercfg /s takes the scheme's GUID
             process.StartInfo.UseShellExecute = false;
             process.StartInfo.CreateNoWindow = true;
             process.Start();

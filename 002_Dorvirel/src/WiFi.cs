@@ -20,7 +20,7 @@ namespace Dorvirel
                 }
                 else
                 {
-                    Value = "5 GHz";
+                    Value = stats.Band;
                     Optimization = "WiFi Band: " + stats.Band + ", channel: " + stats.Channel;
                     Recommendation = "Optimal for responsive gaming";
                     Action = ActionType.MoreInfo;

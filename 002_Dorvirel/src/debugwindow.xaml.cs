@@ -267,11 +267,11 @@ namespace Dorvirel
             if (processNameandID == null || appInfoExtendedList == null)
                 return;
 
-            // The combo text is built as "Name ProcessID IsRunning", so token 0 is the name and
-            // token 1 the id; a process name containing a space shifts the tokens and makes
-            // Convert.ToInt32 throw.
-            var processName = processNameandID.Split(' ')[0];
-            var processIDstr = processNameandID.Split(' ')[1];
+            // The combo text is built as "Name ProcessID IsRunning", so the id is the next to last
+            // token and the name, which may hold spaces, is everything before it.
+            var tokens = processNameandID.Split(' ');
+            var processName = string.Join(" ", tokens, 0, tokens.Length - 2);
+            var processIDstr = tokens[tokens.Length - 2];
 
 
             var processID = Convert.ToInt32(processIDstr);
@@ -375,16 +375,18 @@ namespace Dorvirel
                         processListView.Items.Add(new
                             c<string, string>("Time Active (seconds)", v.Duration.ToString()));
 
-                        // For finished sessions the figures are totals divided by Samples; with
-                        // Samples at 0 the integer divisions throw and the float ones yield
-                        // Infinity or NaN.
-                        processListView.Items.Add(new
-                            c<string, string>("Avg Traffic Received", string.Format("{0} mbps", v.BytesReceived / v.Samples)));
-                        float avg = (float)v.CPU / v.Samples;
-                        processListView.Items.Add(new
-                            c<string, string>("Avg Process CPU", string.Format("{0:F1} %", avg.ToString("0.00"))));
-                        processListView.Items.Add(new
-                            c<string, string>("Avg Process Memory", string.Format("{0} MB", v.Memory / v.Samples)));
+                        // For finished sessions the figures are totals divided by Samples, shown
+                        // once there is a sample, as for latency and FPS.
+                        if (v.Samples != 0)
+                        {
+                            processListView.Items.Add(new
+                                c<string, string>("Avg Traffic Received", string.Format("{0} mbps", v.BytesReceived / v.Samples)));
+                            float avg = (float)v.CPU / v.Samples;
+                            processListView.Items.Add(new
+                                c<string, string>("Avg Process CPU", string.Format("{0:F1} %", avg.ToString("0.00"))));
+                            processListView.Items.Add(new
+                                c<string, string>("Avg Process Memory", string.Format("{0} MB", v.Memory / v.Samples)));
+                        }
                     }
 
                     // These averages are shown for running and finished sessions alike and share
