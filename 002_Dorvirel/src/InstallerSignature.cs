@@ -5,12 +5,12 @@ using System.Security.Cryptography.X509Certificates;
 
 /// <summary>
 /// Authenticode check of a downloaded installer, shared by NorleVio and upgradeapp: Windows verifies
-/// the file's own signature and chain (WinVerifyTrust), and the signer must be the publisher that
-/// signed the running program.
+/// the file's own signature and chain (WinVerifyTrust), and its signer, the certificate the caller
+/// read from it, must be the publisher that signed the running program.
 /// </summary>
 internal static class InstallerSignature
 {
-    public static bool IsFromOwnPublisher(string file)
+    public static bool IsFromOwnPublisher(string file, X509Certificate signer)
     {
         var fileInfo = new WINTRUST_FILE_INFO { cbStruct = Marshal.SizeOf(typeof(WINTRUST_FILE_INFO)), pcwszFilePath = file };
         IntPtr pFile = Marshal.AllocHGlobal(fileInfo.cbStruct);
@@ -26,8 +26,7 @@ internal static class InstallerSignature
             Marshal.DestroyStructure(pFile, typeof(WINTRUST_FILE_INFO));
             Marshal.FreeHGlobal(pFile);
         }
-        string publisher = X509Certificate.CreateFromSignedFile(Assembly.GetEntryAssembly().Location).Subject;
-        return X509Certificate.CreateFromSignedFile(file).Subject == publisher;
+        return signer.Subject == X509Certificate.CreateFromSignedFile(Assembly.GetEntryAssembly().Location).Subject;
     }
 
     private const int WTD_UI_NONE = 2;

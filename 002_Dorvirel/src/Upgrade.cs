@@ -110,7 +110,7 @@ namespace Dorvirel
                 X509Certificate2 cert = new X509Certificate2(fileBytes);
 
                 // Check that the certificate is valid and that the file is intact and from our publisher
-                if (cert.Verify() && InstallerSignature.IsFromOwnPublisher(installerFilePath))
+                if (cert.Verify() && InstallerSignature.IsFromOwnPublisher(installerFilePath, cert))
                 {
                     Logger.Log("Installer package verified: " + installerFilePath);
                     result = true;

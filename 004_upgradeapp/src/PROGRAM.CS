@@ -337,7 +337,7 @@ namespace upgradeapp
                 X509Certificate2 cert = new X509Certificate2(fileBytes);
 
                 // Verify the certificate signature, the file's signature and its publisher
-                if (cert.Verify() && InstallerSignature.IsFromOwnPublisher(installerFilePath))
+                if (cert.Verify() && InstallerSignature.IsFromOwnPublisher(installerFilePath, cert))
                 {
                     Logger.Log("Installer package verified: " + installerFilePath);
                     ok = true;
