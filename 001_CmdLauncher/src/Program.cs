@@ -6,7 +6,7 @@ namespace CmdLauncher
     {
         static void Main(string[] args)
         {
-            var appPath = GetInstalledAppDirectory("norlevio");
+            var appPath = GetInstalledAppPath("norlevio");
 
             // File.Exists returns false for null, so a missing key or value ends the program
             // without starting anything.
@@ -14,7 +14,7 @@ namespace CmdLauncher
                 System.Diagnostics.Process.Start(appPath);
         }
 
-        private static string GetInstalledAppDirectory(string appName)
+        private static string GetInstalledAppPath(string appName)
         {
             string installPath = null;
             string keyPath = $@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\{appName}.exe";
