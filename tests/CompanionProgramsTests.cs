@@ -119,7 +119,7 @@ namespace Norlevio.Tests
         {
             Register();
             string shown = null;
-            MethodInfo main = typeof(NorlevioLauncher.Form1).Assembly.GetType("NorlevioLauncher.Program")
+            MethodInfo main = typeof(NorlevioLauncher.LauncherForm).Assembly.GetType("NorlevioLauncher.Program")
                 .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             var ui = new Thread(() =>
             {

@@ -12,20 +12,20 @@ namespace NorlevioLauncher
         public static bool RunNextLevel()
         {
             bool status = false;
-            string executable = GetInstalledAppDirectory("norlevio");
+            string executable = GetInstalledAppPath("norlevio");
             // A missing key or value leaves executable null, and File.Exists returns false for
             // null, so nothing is launched.
             if (System.IO.File.Exists(executable) == true)
             {
-                System.Diagnostics.Process process = System.Diagnostics.Process.Start(executable);
+                Process.Start(executable);
                 status = true;
             }
             return status;
         }
 
-        private static string GetInstalledAppDirectory(string appName)
+        private static string GetInstalledAppPath(string appName)
         {
-            string installedDirectory = null;
+            string installedPath = null;
             string key =
                 @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + appName + ".exe";
             using (RegistryKey localMachineKey = Registry.LocalMachine.OpenSubKey(key))
@@ -34,11 +34,11 @@ namespace NorlevioLauncher
                 {
                     // Reads the default value, which holds the executable ("Path" holds its folder);
                     // null when the value is absent.
-                    installedDirectory = localMachineKey.GetValue("")?.ToString();
+                    installedPath = localMachineKey.GetValue("")?.ToString();
                 }
             }
   
-            return installedDirectory;
+            return installedPath;
         }
     } // ExecuteNextLevel
 } // namespace NorlevioLauncher

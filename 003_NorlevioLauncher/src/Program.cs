@@ -30,7 +30,7 @@ namespace NorlevioLauncher
             }
             Application.EnableVisualStyles();
            Application.SetCompatibleTextRenderingDefault(false);
-           Application.Run(new Form1());
+           Application.Run(new LauncherForm());
         }
     }
     /// <summary>
