@@ -7,7 +7,7 @@ namespace upgradeapp
         public static bool RunNextLevel(string cmdlineparams)
         {
             bool success = false;
-            string appPathToSearchFor = GetInstalledAppDirectory("norlevio");
+            string appPathToSearchFor = GetInstalledAppPath("norlevio");
             if (File.Exists(appPathToSearchFor))
             {
                 var processStartInfo = new System.Diagnostics.ProcessStartInfo
@@ -31,13 +31,13 @@ namespace upgradeapp
         }
 
         /// <summary>
-        /// Get the installed directory
+        /// Get the installed executable
         /// </summary>
         /// <param name="appName"></param>
         /// <returns></returns>
-        private static string GetInstalledAppDirectory(string appName)
+        private static string GetInstalledAppPath(string appName)
         {
-            string appDirectory = null;
+            string appPath = null;
             string appKey = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\" + appName + ".exe";
 
             using (var key =
@@ -46,11 +46,11 @@ namespace upgradeapp
                 if (key != null)
                 {
                     // The default value holds the application's executable; "Path" holds its folder
-                    appDirectory = key.GetValue("").ToString();
+                    appPath = key.GetValue("").ToString();
                 }
             }
 
-            return appDirectory;
+            return appPath;
         }
     }
 }

@@ -7,7 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 namespace upgradeapp
 {
     /// <summary>
-    /// Upgradeness
+    /// Waits for the program to exit, then runs the installer of its new version.
     /// </summary>
     class Program
     {
@@ -106,7 +106,7 @@ namespace upgradeapp
         /// Log the running instances of the executable and remember its path
         /// </summary>
         /// <param name="processName"></param>
-        private static void KillProgram(string processName)
+        private static void LogRunningInstances(string processName)
         {
             Process[] processes = Process.GetProcessesByName(processName);
 
@@ -124,7 +124,6 @@ namespace upgradeapp
         {
             // get the current file name
             var currentExe = Process.GetCurrentProcess().MainModule.FileName;
-            var currentFileName = currentExe;
             var processStartInfo = new ProcessStartInfo
             {
                 FileName = currentExe,
@@ -150,7 +149,6 @@ namespace upgradeapp
         private static string GetCurrentFilename()
         {
             string currentExe = Process.GetCurrentProcess().MainModule.FileName;
-            var BaseDirectory = Path.GetDirectoryName(currentExe);
             return Path.GetFileName(currentExe);
         }
 
@@ -167,8 +165,7 @@ namespace upgradeapp
             // get the current folder
             string currentExe = Process.GetCurrentProcess().MainModule.FileName;
             var BaseDirectory = Path.GetDirectoryName(currentExe);
-            var newFileName = newname;
-            var finalPath = Path.Combine(BaseDirectory, newFileName);
+            var finalPath = Path.Combine(BaseDirectory, newname);
             var oldPath = Path.Combine(BaseDirectory, oldname);
             try
             {
