@@ -13,18 +13,6 @@ namespace Dorvirel
         Link
     }
 
-    /// <summary>Debug window row (process list).</summary>
-    public class b<T1, T2, T3, T4> : Tuple<T1, T2, T3, T4>
-    {
-        public b(T1 item1, T2 item2, T3 item3, T4 item4) : base(item1, item2, item3, item4) { }
-    }
-
-    /// <summary>Debug window row (name and value).</summary>
-    public class c<T1, T2> : Tuple<T1, T2>
-    {
-        public c(T1 item1, T2 item2) : base(item1, item2) { }
-    }
-
     /// <summary>
     /// Reply of "getupgradeurl": build date of the upgrade, installer file name and its URL.
     /// </summary>

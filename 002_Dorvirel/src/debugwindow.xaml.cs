@@ -73,7 +73,7 @@ namespace Dorvirel
                 {
                     i++;
                     processListView.Items.Add(new
-                        b<string, int, int, DateTime>(v.Name, v.ProcessID, v.SessionID, v.Starttime));
+                        Tuple<string, int, int, DateTime>(v.Name, v.ProcessID, v.SessionID, v.Starttime));
                     if (i > 400) break;
                 }
             }
@@ -136,11 +136,11 @@ namespace Dorvirel
                     {
                         lastName = value.ClassName;
                         systemListView.Items.Add(new
-                            c<string, string>(lastName, "*****************************************************"));
+                            Tuple<string, string>(lastName, "*****************************************************"));
                     }
 
                     systemListView.Items.Add(new
-                        c<string, string>(value.Name, value.Value));
+                        Tuple<string, string>(value.Name, value.Value));
                 }
             }
             catch (Exception e)
@@ -282,13 +282,13 @@ namespace Dorvirel
                     processListView.Items.Clear();
 
                     processListView.Items.Add(new
-                        c<string, string>("Process Name", v.Name));
+                        Tuple<string, string>("Process Name", v.Name));
                     processListView.Items.Add(new
-                        c<string, string>("Process Friendly Name", v.FriendlyName));
+                        Tuple<string, string>("Process Friendly Name", v.FriendlyName));
                     processListView.Items.Add(new
-                        c<string, string>("Latency", v.Latency.ToString()));
+                        Tuple<string, string>("Latency", v.Latency.ToString()));
                     processListView.Items.Add(new
-                        c<string, string>("Latency Samples", v.LatencySamples.ToString()));
+                        Tuple<string, string>("Latency Samples", v.LatencySamples.ToString()));
                     // Latency and FPS hold running totals; dividing by the sample count gives the
                     // average, e.g. 500 over 10 samples gives 50. Both look integral, so the
                     // division truncates.
@@ -296,96 +296,96 @@ namespace Dorvirel
                     {
                         var avgLatency = v.Latency / v.LatencySamples;
                         processListView.Items.Add(new
-                            c<string, string>("Avg Latency", avgLatency.ToString()));
+                            Tuple<string, string>("Avg Latency", avgLatency.ToString()));
                     }
 
                     processListView.Items.Add(new
-                        c<string, string>("FPS", v.FPS.ToString()));
+                        Tuple<string, string>("FPS", v.FPS.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("FPS Samples", v.FPSSamples.ToString()));
+                        Tuple<string, string>("FPS Samples", v.FPSSamples.ToString()));
                     if (v.FPSSamples != 0)
                     {
                         var avgFPS = v.FPS / v.FPSSamples;
                         processListView.Items.Add(new
-                            c<string, string>("Avg FPS", avgFPS.ToString()));
+                            Tuple<string, string>("Avg FPS", avgFPS.ToString()));
                     }
 
                     processListView.Items.Add(new
-                        c<string, string>("App Start Time", v.Starttime.ToString()));
+                        Tuple<string, string>("App Start Time", v.Starttime.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("Game Detected:", v.bIsGame.ToString()));
+                        Tuple<string, string>("Game Detected:", v.bIsGame.ToString()));
                     processListView.Items.Add(new
-                        c<string, string>("Is Audio App", v.bAudioApp.ToString()));
+                        Tuple<string, string>("Is Audio App", v.bAudioApp.ToString()));
                     processListView.Items.Add(new
-                        c<string, string>("Active Audio Sample", v.AudioActiveCount.ToString()));
+                        Tuple<string, string>("Active Audio Sample", v.AudioActiveCount.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("Total Signal Strength", v.Signal.ToString()));
+                        Tuple<string, string>("Total Signal Strength", v.Signal.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("Signal Strength Count", v.SignalSamples.ToString()));
+                        Tuple<string, string>("Signal Strength Count", v.SignalSamples.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("Total Processes", v.totalProcesses.ToString()));
+                        Tuple<string, string>("Total Processes", v.totalProcesses.ToString()));
                     processListView.Items.Add(new
-                        c<string, string>("Total Services", v.totalServices.ToString()));
+                        Tuple<string, string>("Total Services", v.totalServices.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("Total Apps Installed", v.totalAppsInstalled.ToString()));
+                        Tuple<string, string>("Total Apps Installed", v.totalAppsInstalled.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("Total Temp File Size", v.totalTempFileSize.ToString()));
+                        Tuple<string, string>("Total Temp File Size", v.totalTempFileSize.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("On Battery Count", v.OnBatteryCount.ToString()));
+                        Tuple<string, string>("On Battery Count", v.OnBatteryCount.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("On Battery Samples", v.OnBatterySamples.ToString()));
+                        Tuple<string, string>("On Battery Samples", v.OnBatterySamples.ToString()));
 
                     processListView.Items.Add(new
-                        c<string, string>("Is Game Support App", v.bGameSupportApp.ToString()));
+                        Tuple<string, string>("Is Game Support App", v.bGameSupportApp.ToString()));
 
 
                     if (v.IsRunning)
                     {
                         processListView.Items.Add(new
-                            c<string, string>("Session State", "Running"));
+                            Tuple<string, string>("Session State", "Running"));
                         // Elapsed time is taken from the local clock, so Starttime is assumed to
                         // be local time.
                         var time1 = DateTime.Now - v.Starttime;
                         var timeActive = (int)Math.Round(time1.TotalSeconds);
                         processListView.Items.Add(new
-                            c<string, string>("Time Active (seconds)", timeActive.ToString()));
+                            Tuple<string, string>("Time Active (seconds)", timeActive.ToString()));
 
                         processListView.Items.Add(new
-                            c<string, string>("Traffic Sent", v.BytesSentCurrent.ToString()));
+                            Tuple<string, string>("Traffic Sent", v.BytesSentCurrent.ToString()));
                         processListView.Items.Add(new
-                            c<string, string>("Traffic Received", v.BytesReceivedCurrent.ToString()));
+                            Tuple<string, string>("Traffic Received", v.BytesReceivedCurrent.ToString()));
                         processListView.Items.Add(new
-                            c<string, string>("Process CPU", v.CPUCurrent + "%"));
+                            Tuple<string, string>("Process CPU", v.CPUCurrent + "%"));
                         processListView.Items.Add(new
-                            c<string, string>("Process Memory", v.MemoryCurrent.ToString("0.0") + " MB"));
+                            Tuple<string, string>("Process Memory", v.MemoryCurrent.ToString("0.0") + " MB"));
                     }
                     else
                     {
                         processListView.Items.Add(new
-                            c<string, string>("Session State", "Not Running"));
+                            Tuple<string, string>("Session State", "Not Running"));
                         processListView.Items.Add(new
-                            c<string, string>("Time Active (seconds)", v.Duration.ToString()));
+                            Tuple<string, string>("Time Active (seconds)", v.Duration.ToString()));
 
                         // For finished sessions the figures are totals divided by Samples, shown
                         // once there is a sample, as for latency and FPS.
                         if (v.Samples != 0)
                         {
                             processListView.Items.Add(new
-                                c<string, string>("Avg Traffic Received", string.Format("{0} mbps", v.BytesReceived / v.Samples)));
+                                Tuple<string, string>("Avg Traffic Received", string.Format("{0} mbps", v.BytesReceived / v.Samples)));
                             float avg = (float)v.CPU / v.Samples;
                             processListView.Items.Add(new
-                                c<string, string>("Avg Process CPU", string.Format("{0:F1} %", avg.ToString("0.00"))));
+                                Tuple<string, string>("Avg Process CPU", string.Format("{0:F1} %", avg.ToString("0.00"))));
                             processListView.Items.Add(new
-                                c<string, string>("Avg Process Memory", string.Format("{0} MB", v.Memory / v.Samples)));
+                                Tuple<string, string>("Avg Process Memory", string.Format("{0} MB", v.Memory / v.Samples)));
                         }
                     }
 
@@ -393,12 +393,12 @@ namespace Dorvirel
                     // the same Samples divisor.
                     float avg2 = (float)v.totalCPU / v.Samples;
                     processListView.Items.Add(new
-                        c<string, string>("Avg Total CPU", string.Format("{0} %", avg2.ToString("0.00"))));
+                        Tuple<string, string>("Avg Total CPU", string.Format("{0} %", avg2.ToString("0.00"))));
                     processListView.Items.Add(new
-                        c<string, string>("Avg Free Memory", string.Format("{0} MB", v.totalMemory / v.Samples)));
+                        Tuple<string, string>("Avg Free Memory", string.Format("{0} MB", v.totalMemory / v.Samples)));
 
                     processListView.Items.Add(new
-                        c<string, string>("Samples", string.Format("{0} ", v.Samples)));
+                        Tuple<string, string>("Samples", string.Format("{0} ", v.Samples)));
                 }
         }
 
