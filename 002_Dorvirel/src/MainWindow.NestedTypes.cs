@@ -59,15 +59,9 @@ namespace Dorvirel
             { this.cols = cols; this.coltitles = coltitles; this.rows = rows; this.rowtitles = rowtitles;  }
         }
         public delegate bool EnumWindowProc(IntPtr hwnd, IntPtr lParam);
-        /// <summary>
-        /// Static, so it holds one value for the whole process and not one per window.
-        /// </summary>
         static bool bIgnoreTimer = false;
         static KeySystemMetrics objKeySystemMetrics = null;
         static List<CompGameMetrics> currentcompstatsList = null;
-        /// <summary>
-        /// Shared by every window instance because it is static.
-        /// </summary>
         static int seed = 0;
 
 

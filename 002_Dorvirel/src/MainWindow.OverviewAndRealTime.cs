@@ -91,22 +91,22 @@ namespace Dorvirel
             };
             iconInfo.Children.Add(averageInfo);
             // Competition Average
-            Rectangle personalBestIcon = new Rectangle
+            Rectangle compAverageIcon = new Rectangle
             {
                 Width = 40,
                 Height = 10,
                 Fill = Brushes.DarkGray,
                 Margin = new Thickness(5, 0, 5, 0)
             };
-            iconInfo.Children.Add(personalBestIcon);
-            TextBlock personalBestInfo = new TextBlock
+            iconInfo.Children.Add(compAverageIcon);
+            TextBlock compAverageInfo = new TextBlock
             {
                 Text = "Competition Average",
                 Foreground = Brushes.White,
                 FontSize = 12,
                 Margin = new Thickness(0, 0, 5, 0)
             };
-            iconInfo.Children.Add(personalBestInfo);
+            iconInfo.Children.Add(compAverageInfo);
             SystemPerformanceOverview.Children.Add(iconInfo);
             Grid.SetRow(iconInfo, 0);
             //--------------------------------------------------------------------------------
@@ -460,10 +460,7 @@ namespace Dorvirel
         public bool InitializeRTTab()
         {
             bool success = false;
-            List<SensorData> sensorDataList = null;
             RealTimeTab.Visibility = Visibility.Visible;
-
-            RTInfo rtInfo = new RTInfo();
 
             try
             {

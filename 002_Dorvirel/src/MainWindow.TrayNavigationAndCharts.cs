@@ -221,10 +221,6 @@ namespace Dorvirel
             }
             else if (e.Key == Key.F2)
             {
-                string msg2 = "Recommendations Enabled";
-                if(Recommendations.RecommendationsEnabled)
-                    msg2 = "Recommendations Disabled";
-
                 Recommendations.RecommendationsEnabled = !Recommendations.RecommendationsEnabled;
                 UpdateRecommendations();
             }
@@ -511,7 +507,6 @@ namespace Dorvirel
             // curve.
             double paddingFactor = 0.0;
             double adjustedYRange = yRange + yRange * paddingFactor * 2.0;
-            double adjustedMaxY = maxY + yRange * paddingFactor;
             double adjustedMinY = minY - yRange * paddingFactor;
             double xStep = canvasWidth / (data.Length - 1);
             double yScale = canvasHeight / adjustedYRange;
@@ -549,64 +544,64 @@ namespace Dorvirel
                 return controlPoints1;
             }
 
-            var firstControlPoints = new double[n];
-            var secondControlPoints = new double[n];
-            var firstDiagonals = new double[n];
-            var secondDiagonals = new double[n];
+            var rhs = new double[n];
+            var firstControlY = new double[n];
+            var firstControlX = new double[n];
+            var factors = new double[n];
             double diagonal = 2.0;
             // The right-hand side of the system is built here: the first row uses p0 + 2*p1, the
             // inner rows use 4*p[i] + 2*p[i+1], and the last row uses (8*p[n-1] + p[n]) / 2.
-            firstControlPoints[0] = points[0].X + 2 * points[1].X;
-            firstControlPoints[n - 1] = (8 * points[n - 1].X + points[n].X) / 2.0;
+            rhs[0] = points[0].X + 2 * points[1].X;
+            rhs[n - 1] = (8 * points[n - 1].X + points[n].X) / 2.0;
 
             for (int i = 1; i < n - 1; i++)
             {
-                firstControlPoints[i] = 4 * points[i].X + 2 * points[i + 1].X;
+                rhs[i] = 4 * points[i].X + 2 * points[i + 1].X;
             }
 
-            // Forward sweep for X. The firstDiagonals array ends up holding the first control
-            // point X of each segment. The secondDiagonals values computed in this loop are reused
+            // Forward sweep for X. The firstControlX array ends up holding the first control
+            // point X of each segment. The factors values computed in this loop are reused
             // unchanged in the Y pass.
-            firstDiagonals[0] = firstControlPoints[0] / diagonal;
+            firstControlX[0] = rhs[0] / diagonal;
 
             for (int i = 1; i < n; i++)
             {
-                secondDiagonals[i] = 1.0 / diagonal;
+                factors[i] = 1.0 / diagonal;
                 diagonal = (i < n - 1) ? 4.0 : 3.5; // Slightly decrease diagonal for the last point
-                diagonal -= secondDiagonals[i];
-                firstDiagonals[i] = (firstControlPoints[i] - firstDiagonals[i - 1]) / diagonal;
+                diagonal -= factors[i];
+                firstControlX[i] = (rhs[i] - firstControlX[i - 1]) / diagonal;
             }
 
             // Back substitution for X runs from the end toward the start. It must come after the
             // full forward sweep.
             for (int i = 1; i < n; i++)
             {
-                firstDiagonals[n - i - 1] -= secondDiagonals[n - i] * firstDiagonals[n - i];
+                firstControlX[n - i - 1] -= factors[n - i] * firstControlX[n - i];
             }
 
             // The diagonal is reset because the X pass left it at the value for the last row.
             // Without the reset, the first Y row would be divided by the wrong value.
             diagonal = 2.0;
-            firstControlPoints[0] = points[0].Y + 2 * points[1].Y;
-            firstControlPoints[n - 1] = (8 * points[n - 1].Y + points[n].Y) / 2.0;
+            rhs[0] = points[0].Y + 2 * points[1].Y;
+            rhs[n - 1] = (8 * points[n - 1].Y + points[n].Y) / 2.0;
 
             for (int i = 1; i < n - 1; i++)
             {
-                firstControlPoints[i] = 4 * points[i].Y + 2 * points[i + 1].Y;
+                rhs[i] = 4 * points[i].Y + 2 * points[i + 1].Y;
             }
 
-            secondControlPoints[0] = firstControlPoints[0] / diagonal;
+            firstControlY[0] = rhs[0] / diagonal;
 
             for (int i = 1; i < n; i++)
             {
                 diagonal = (i < n - 1) ? 4.0 : 3.5; // Slightly decrease diagonal for the last point
-                diagonal -= secondDiagonals[i];
-                secondControlPoints[i] = (firstControlPoints[i] - secondControlPoints[i - 1]) / diagonal;
+                diagonal -= factors[i];
+                firstControlY[i] = (rhs[i] - firstControlY[i - 1]) / diagonal;
             }
 
             for (int i = 1; i < n; i++)
             {
-                secondControlPoints[n - i - 1] -= secondDiagonals[n - i] * secondControlPoints[n - i];
+                firstControlY[n - i - 1] -= factors[n - i] * firstControlY[n - i];
             }
 
             var controlPoints = new List<Point>();
@@ -617,13 +612,13 @@ namespace Dorvirel
             // point.
             for (int i = 0; i < n; i++)
             {
-                controlPoints.Add(new Point(firstDiagonals[i], secondControlPoints[i]));
+                controlPoints.Add(new Point(firstControlX[i], firstControlY[i]));
                 if (i < n - 1)
-                    controlPoints.Add(new Point(2 * points[i + 1].X - firstDiagonals[i + 1],
-                        2 * points[i + 1].Y - secondControlPoints[i + 1]));
+                    controlPoints.Add(new Point(2 * points[i + 1].X - firstControlX[i + 1],
+                        2 * points[i + 1].Y - firstControlY[i + 1]));
                 else
-                    controlPoints.Add(new Point((points[n].X + firstDiagonals[n - 1]) / 2.0,
-                        (points[n].Y + secondControlPoints[n - 1]) / 2.0));
+                    controlPoints.Add(new Point((points[n].X + firstControlX[n - 1]) / 2.0,
+                        (points[n].Y + firstControlY[n - 1]) / 2.0));
             }
 
             return controlPoints;
@@ -651,10 +646,10 @@ namespace Dorvirel
 
         /// <summary>
         /// Places 5 labels evenly between the adjusted minimum and maximum, using the same
-        /// FixMinY/FixMaxY range as CalculatePoints, so the labels line up with the curve. Here
-        /// maxY is the pixel height, and the value maps to pixel maxY - (v - min) * maxY / range.
+        /// FixMinY/FixMaxY range as CalculatePoints, so the labels line up with the curve. A value
+        /// maps to pixel canvasHeight - (v - min) * canvasHeight / range.
         /// </summary>
-        private void AddYAxisLabels(Canvas canvas, double maxY, double minDataValue, double maxDataValue)
+        private void AddYAxisLabels(Canvas canvas, double canvasHeight, double minDataValue, double maxDataValue)
         {
             int numLabels = 5; // Number of labels to display
             minDataValue = FixMinY(minDataValue);
@@ -664,7 +659,6 @@ namespace Dorvirel
             double paddingFactor = 0.0; // Adjust the padding factor as needed
 
             double adjustedDataRange = dataRange + dataRange * paddingFactor * 2.0;
-            double adjustedMaxDataValue = maxDataValue2 + dataRange * paddingFactor;
             double adjustedMinDataValue = minDataValue - dataRange * paddingFactor;
 
             // Calculate the interval between each label
@@ -677,7 +671,7 @@ namespace Dorvirel
                 double labelValue = minDataValue + (i * labelInterval) - dataRange * paddingFactor;
 
                 // Calculate the position of the label on the Y-axis
-                double yPos = maxY - ((labelValue - minDataValue + dataRange * paddingFactor) * (maxY / adjustedDataRange));
+                double yPos = canvasHeight - ((labelValue - minDataValue + dataRange * paddingFactor) * (canvasHeight / adjustedDataRange));
 
                 // Create a TextBlock for the label
                 string displayStr;
@@ -702,7 +696,7 @@ namespace Dorvirel
         /// Draws 5 dashed lines at the same pixel heights as the AddYAxisLabels labels. Both must
         /// keep the same numLabels and the same range fix-ups.
         /// </summary>
-        private void AddGridLines(Canvas canvas, double maxY, double minDataValue, double maxDataValue)
+        private void AddGridLines(Canvas canvas, double canvasHeight, double minDataValue, double maxDataValue)
         {
             int numLabels = 5; // Number of grid lines to display 
             minDataValue = FixMinY(minDataValue);
@@ -716,16 +710,16 @@ namespace Dorvirel
             for (int i = 0; i < numLabels; i++)
             {
                 // Calculate the position of the grid line on the Y-axis
-                double yPos = minDataValue + (i * gridInterval);
-                double scaling = maxY - ((yPos - minDataValue) * (maxY / dataRange));
+                double gridValue = minDataValue + (i * gridInterval);
+                double lineY = canvasHeight - ((gridValue - minDataValue) * (canvasHeight / dataRange));
 
                 // Create a Line for the grid line
                 Line gridLine = new Line
                 {
                     X1 = 0, // Start from the left
                     X2 = canvas.ActualWidth, // End at the right
-                    Y1 = scaling,
-                    Y2 = scaling,
+                    Y1 = lineY,
+                    Y2 = lineY,
                     Stroke = Brushes.Gray, // Set the color of the grid line
                     StrokeThickness = 1, // Set the thickness of the grid line
                     StrokeDashArray = new DoubleCollection { 4, 2 } // Set dashes for a dashed line
@@ -812,7 +806,6 @@ namespace Dorvirel
         private void LoadRegionsAndTimesComboBox()
         {
             Current_Region = "N. America";
-            string[] regions = new string[] {"N. America", "World"};
 
             bInitializingComboBoxes = true;
             try
@@ -905,15 +898,15 @@ namespace Dorvirel
         /// </summary>
         private void TabNav_Button_Click(object sender, RoutedEventArgs e)
         {
-            var appName = (sender as Button)?.Tag as string;
-            if (appName != null)
+            var tabName = (sender as Button)?.Tag as string;
+            if (tabName != null)
             {
-                if (!ShowAITab && appName == "AnalysisTab")
+                if (!ShowAITab && tabName == "AnalysisTab")
                 {
                     return;
                 }
 
-                if (this.FindName(appName) is StackPanel selectedTab)
+                if (this.FindName(tabName) is StackPanel selectedTab)
                 {
                     HideAllOtherTabs(selectedTab);
                     if (navButtons.Contains((Button)sender))
@@ -922,7 +915,7 @@ namespace Dorvirel
                     }
                     else
                     {
-                        Button navButton = MatchToNavButton(appName);
+                        Button navButton = MatchToNavButton(tabName);
                         if (navButton != null)
                         {
                             ActivateButton(navButton);
@@ -931,7 +924,7 @@ namespace Dorvirel
 
                     selectedTab.Visibility = Visibility.Visible;
                 }
-                else if (this.FindName(appName) is Grid currentGrid)
+                else if (this.FindName(tabName) is Grid currentGrid)
                 {
                     HideAllOtherTabs(currentGrid);
                     if (navButtons.Contains((Button)sender))
@@ -940,14 +933,14 @@ namespace Dorvirel
                     }
                     else
                     {
-                        Button navButton = MatchToNavButton(appName);
+                        Button navButton = MatchToNavButton(tabName);
                         if (navButton != null)
                         {
                             ActivateButton(navButton);
                         }
                     }
 
-                    if (appName.ToString() == "AnalysisTab")
+                    if (tabName == "AnalysisTab")
                     {
                        
                         currentGrid.Visibility = Visibility.Visible;
@@ -1149,13 +1142,10 @@ namespace Dorvirel
             {
                 try
                 {
-                    List<string> systemData_Strs = new List<string>();
-                    systemData_Strs = JsonConvert.DeserializeObject<List<string>>(jsonResponse);
+                    List<string> systemData_Strs = JsonConvert.DeserializeObject<List<string>>(jsonResponse);
                     foreach (var row in systemData_Strs)
                     {
-                        PropAttributes tmpSystemData = new PropAttributes();
-                        tmpSystemData = JsonConvert.DeserializeObject<PropAttributes>(row);
-                        systemData.Add(tmpSystemData);
+                        systemData.Add(JsonConvert.DeserializeObject<PropAttributes>(row));
                     }
                 }
                 catch (Exception)

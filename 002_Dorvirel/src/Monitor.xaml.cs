@@ -17,21 +17,21 @@ namespace Dorvirel
                 // Three queries run in turn and fill the list in this order: active modes, current
                 // modes, then supported modes. A failed query is logged and skipped, and the next
                 // query still runs.
-                IntPtr BaseptrAmmoChamber = MonitorFunctions.GetCurrentMonitorSettings(out size);
-                if (BaseptrAmmoChamber != IntPtr.Zero)
+                IntPtr resolutionPtr = MonitorFunctions.GetCurrentMonitorSettings(out size);
+                if (resolutionPtr != IntPtr.Zero)
                 {
                     // The returned pointer is read as size consecutive MonitorResolution structs.
                     // Each step advances by the marshalled size of the struct, so the layout must
                     // match the native data.
-                    MonitorResolution[] arrpeAmmoPointer = new MonitorResolution[size];
+                    MonitorResolution[] resolutions = new MonitorResolution[size];
                     for (int i = 0; i < size; i++)
                     {
 
-                        arrpeAmmoPointer[i] = (MonitorResolution)System.Runtime.InteropServices.Marshal.PtrToStructure(BaseptrAmmoChamber, typeof(MonitorResolution));
+                        resolutions[i] = (MonitorResolution)System.Runtime.InteropServices.Marshal.PtrToStructure(resolutionPtr, typeof(MonitorResolution));
                         // IntPtr + int moves the local copy only; the address the call returned is
                         // not kept.
-                        BaseptrAmmoChamber += System.Runtime.InteropServices.Marshal.SizeOf(typeof(MonitorResolution));
-                        MonlistView.Items.Add(new { Name = "Active:" + arrpeAmmoPointer[i].description, Width = arrpeAmmoPointer[i].width, Height = arrpeAmmoPointer[i].height, RefreshRate = arrpeAmmoPointer[i].refreshRate });
+                        resolutionPtr += System.Runtime.InteropServices.Marshal.SizeOf(typeof(MonitorResolution));
+                        MonlistView.Items.Add(new { Name = "Active:" + resolutions[i].description, Width = resolutions[i].width, Height = resolutions[i].height, RefreshRate = resolutions[i].refreshRate });
                     }
                 }
                 else
@@ -40,16 +40,16 @@ namespace Dorvirel
                 }
 
                 size = 2000;
-                BaseptrAmmoChamber = MonitorFunctions.GetCurrentMonitorRez(out size);
-                if (BaseptrAmmoChamber != IntPtr.Zero)
+                resolutionPtr = MonitorFunctions.GetCurrentMonitorRez(out size);
+                if (resolutionPtr != IntPtr.Zero)
                 {
-                    MonitorResolution[] arrpeAmmoPointer = new MonitorResolution[size];
+                    MonitorResolution[] resolutions = new MonitorResolution[size];
                     for (int i = 0; i < size; i++)
                     {
 
-                        arrpeAmmoPointer[i] = (MonitorResolution)System.Runtime.InteropServices.Marshal.PtrToStructure(BaseptrAmmoChamber, typeof(MonitorResolution));
-                        BaseptrAmmoChamber += System.Runtime.InteropServices.Marshal.SizeOf(typeof(MonitorResolution));
-                        MonlistView.Items.Add(new { Name = "Current:" + arrpeAmmoPointer[i].description, Width = arrpeAmmoPointer[i].width, Height = arrpeAmmoPointer[i].height, RefreshRate = arrpeAmmoPointer[i].refreshRate });
+                        resolutions[i] = (MonitorResolution)System.Runtime.InteropServices.Marshal.PtrToStructure(resolutionPtr, typeof(MonitorResolution));
+                        resolutionPtr += System.Runtime.InteropServices.Marshal.SizeOf(typeof(MonitorResolution));
+                        MonlistView.Items.Add(new { Name = "Current:" + resolutions[i].description, Width = resolutions[i].width, Height = resolutions[i].height, RefreshRate = resolutions[i].refreshRate });
                     }
                 }
                 else
@@ -58,18 +58,18 @@ namespace Dorvirel
                 }
 
                 size = 2000;
-                BaseptrAmmoChamber = MonitorFunctions.GetMonitorRez(out size);
-                if (BaseptrAmmoChamber != IntPtr.Zero)
+                resolutionPtr = MonitorFunctions.GetMonitorRez(out size);
+                if (resolutionPtr != IntPtr.Zero)
                 {
-                    MonitorResolution[] arrpeAmmoPointer = new MonitorResolution[size];
+                    MonitorResolution[] resolutions = new MonitorResolution[size];
                     for (int i = 0; i < size; i++)
                     {
 
-                        arrpeAmmoPointer[i] = (MonitorResolution)System.Runtime.InteropServices.Marshal.PtrToStructure(BaseptrAmmoChamber, typeof(MonitorResolution));
-                        BaseptrAmmoChamber += System.Runtime.InteropServices.Marshal.SizeOf(typeof(MonitorResolution));
+                        resolutions[i] = (MonitorResolution)System.Runtime.InteropServices.Marshal.PtrToStructure(resolutionPtr, typeof(MonitorResolution));
+                        resolutionPtr += System.Runtime.InteropServices.Marshal.SizeOf(typeof(MonitorResolution));
                         // Supported modes have no name prefix, unlike the "Active:" and "Current:"
                         // rows.
-                        MonlistView.Items.Add(new { Name = arrpeAmmoPointer[i].description, Width = arrpeAmmoPointer[i].width, Height = arrpeAmmoPointer[i].height, RefreshRate = arrpeAmmoPointer[i].refreshRate });
+                        MonlistView.Items.Add(new { Name = resolutions[i].description, Width = resolutions[i].width, Height = resolutions[i].height, RefreshRate = resolutions[i].refreshRate });
                     }
                 }
                 else

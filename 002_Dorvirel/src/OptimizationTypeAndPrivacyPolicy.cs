@@ -18,7 +18,7 @@ namespace Dorvirel
     }
 
     /// <summary>
-    /// The ordering suggests None sits lowest.
+    /// The user's choice in privacy.txt: None (terms not accepted), Restricted, or Open (benchmark data shared).
     /// </summary>
     public enum PrivacyPolicy
     {
@@ -28,7 +28,7 @@ namespace Dorvirel
     }
 
     /// <summary>
-    /// A static bool starts false, so recommendations stay hidden until something sets this.
+    /// Whether the recommendations badge shows; F2 turns it on and off.
     /// </summary>
     static class Recommendations
     {
