@@ -485,11 +485,11 @@ namespace Dorvirel
                 }
             }
 
-            UIElement E(object item) => item as UIElement ?? new TextBlock { Text = (string)item };
+            UIElement AsElement(object item) => item as UIElement ?? new TextBlock { Text = (string)item };
             T Add<T>(T panel, params object[] items) where T : Panel
             {
                 foreach (object item in items)
-                    panel.Children.Add(E(item));
+                    panel.Children.Add(AsElement(item));
                 return panel;
             }
             StackPanel Row(params object[] items) => Add(new StackPanel { Orientation = Orientation.Horizontal }, items);
@@ -510,7 +510,7 @@ namespace Dorvirel
                     {
                         if (row[col] == null)
                             continue;
-                        UIElement cell = E(row[col]);
+                        UIElement cell = AsElement(row[col]);
                         Grid.SetRow(cell, grid.RowDefinitions.Count - 1);
                         Grid.SetColumn(cell, col);
                         grid.Children.Add(cell);
@@ -765,15 +765,13 @@ namespace Dorvirel
             Game_Selection.SelectionChanged += Game_Selection_SelectionChanged;
             SystemPerformanceButton.Click += SystemPerformance_Click;
             GameplayButton.Click += Gameplay_Click;
-            // All six chart canvases (FPS, latency, signal, CPU, GPU, memory) share FpsCharLoaded,
-            // despite its name. The handler must pick the series and polyline from the sender
-            // rather than assume the FPS chart.
-            FPSChartCanvas.Loaded += FpsCharLoaded;
-            LatencyChartCanvas.Loaded += FpsCharLoaded;
-            SignalChartCanvas.Loaded += FpsCharLoaded;
-            CPUChartCanvas.Loaded += FpsCharLoaded;
-            GPUChartCanvas.Loaded += FpsCharLoaded;
-            MemoryChartCanvas.Loaded += FpsCharLoaded;
+            // All six chart canvases (FPS, latency, signal, CPU, GPU, memory) share one Loaded handler.
+            FPSChartCanvas.Loaded += ChartCanvas_Loaded;
+            LatencyChartCanvas.Loaded += ChartCanvas_Loaded;
+            SignalChartCanvas.Loaded += ChartCanvas_Loaded;
+            CPUChartCanvas.Loaded += ChartCanvas_Loaded;
+            GPUChartCanvas.Loaded += ChartCanvas_Loaded;
+            MemoryChartCanvas.Loaded += ChartCanvas_Loaded;
 
             // Specs tab
             Timeframe_Selection_Specs.SelectionChanged += Timeframe_Selection_SelectionChanged;

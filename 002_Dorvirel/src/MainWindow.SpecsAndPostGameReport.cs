@@ -86,7 +86,6 @@ namespace Dorvirel
         private bool UpdateTabInfo(string SelectedTab)
         {
             bool bSuccess = true;
-            List<PropAttributes> oldAttributes = new List<PropAttributes>();
 
             try
             {
@@ -184,7 +183,7 @@ namespace Dorvirel
 
         }
 
-        public void LoadListBox2(string CurrentGame = "All Games", string CurrentRegion = "N. America")
+        public void LoadSystemMetrics(string CurrentGame = "All Games", string CurrentRegion = "N. America")
         {
            string content = "";
 
@@ -215,12 +214,12 @@ namespace Dorvirel
         }
 
         /// <summary>
-        /// LoadListBox2 runs first so objKeySystemMetrics holds fresh data. If that fetch fails,
+        /// LoadSystemMetrics runs first so objKeySystemMetrics holds fresh data. If that fetch fails,
         /// the old object is used, and a null object throws at the first field read below.
         /// </summary>
         public void LoadSystemSpecs(string CurrentGame = "All Games", string CurrentRegion = "N. America")
         {
-                LoadListBox2(CurrentGame, CurrentRegion);
+                LoadSystemMetrics(CurrentGame, CurrentRegion);
                 //Load up the relevant system specs stuff...
                 SSProcessorName.Text = objKeySystemMetrics.ProcessorName;
                 SSProcessorName.ToolTip = objKeySystemMetrics.ProcessorName;
@@ -337,8 +336,6 @@ namespace Dorvirel
                     if ((app.FriendlyName == null) || app.FriendlyName == "None")
                         continue;
 
-                    int minDuration = 3;
-
                     if (app.Name.Contains("FlightSimulator"))//for test
                         app.Name = "leagueoflegends";
 
@@ -445,9 +442,7 @@ namespace Dorvirel
             bool bSuccess = false;
             try
             {
-                DateTime now = DateTime.Now;
                 AppInfoExtended CompGame = new AppInfoExtended();
-                bool bSyn = true;
 
                 CompGame.CPU = 25;
                 CompGame.FPS = 120;
@@ -624,7 +619,6 @@ namespace Dorvirel
         public bool ResetAppData()
         {
             string sResetData = "";
-            string active_session_id = null;
 
             //Fetch cloud data
             if (!ServiceInterface.GetDataFromService("resetdata", out sResetData))
@@ -651,7 +645,6 @@ namespace Dorvirel
         private bool RefreshAppData()
         {
             string sAppData = "";
-            string active_session_id = null;
 
                 //Fetch cloud data
             if (!ServiceInterface.GetDataFromService("appdata", out sAppData))
@@ -1055,11 +1048,11 @@ namespace Dorvirel
                 outview.GaugeData.CompAvgLabel = "Comp Avg";
                 outview.GaugeData.MyAvgLabel = "60 Day Avg";
                 outview.GaugeData.Val = 0;
-                outview.GaugeData.Val = (int) curval;
-                outview.GaugeData.CompAvg = (int) compval;
-                outview.GaugeData.MyAvg = (int)avgval;
-                outview.GaugeData.HighVal = (int) maxval;
-                outview.GaugeData.LowVal = (int) minval;
+                outview.GaugeData.Val = curval;
+                outview.GaugeData.CompAvg = compval;
+                outview.GaugeData.MyAvg = avgval;
+                outview.GaugeData.HighVal = maxval;
+                outview.GaugeData.LowVal = minval;
 
                 if (graphvalues == null)
                     graphvalues = new List<int>();

@@ -713,7 +713,6 @@ namespace Dorvirel {
 
             // Get current version
             System.Version current_ver = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-            string strVersion = current_ver.ToString();
             Logger.Log(string.Format("Current Version:{0}", current_ver));
             Logger.Log("Build Date:" + BuildInfo.BuildDate);
 

@@ -794,7 +794,7 @@ namespace Dorvirel
             return status;
         }
 
-        private void FpsCharLoaded(object sender, RoutedEventArgs e)
+        private void ChartCanvas_Loaded(object sender, RoutedEventArgs e)
         {
         }
 
