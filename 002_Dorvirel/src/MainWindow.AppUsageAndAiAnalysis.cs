@@ -237,7 +237,7 @@ namespace Dorvirel
 
         private void Game_Selection_SettingsChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            string currentGame = Current_Game;
+            string previousGame = Current_Game;
 
             if (Game_Selection_Settings.SelectedItem != null)
             {
@@ -255,7 +255,7 @@ namespace Dorvirel
                     // Current_Game still matches what was last loaded.
                     if (AppsTabLoadGameInfo(ConsolidatedList, Current_Game) == false)
                     {
-                        Current_Game = currentGame;
+                        Current_Game = previousGame;
                     }
                 }
             }
@@ -346,7 +346,7 @@ namespace Dorvirel
 
             // Start delay in milliseconds. Each dot starts 500 ms after the previous one, so the
             // tenth starts at 4500 ms.
-            int i = 0;
+            int delay = 0;
             foreach (var (colorHex, width, height, margin) in ellipseData)
             {
                 Ellipse ellipse = new Ellipse
@@ -361,8 +361,8 @@ namespace Dorvirel
                 Layer_1.Children.Add(ellipse);
 
                 // Setup pulsating animation for the Ellipse with a delay
-                AnimateEllipse(ellipse, i);
-                i = i + 500;
+                AnimateEllipse(ellipse, delay);
+                delay = delay + 500;
 
             }
         }

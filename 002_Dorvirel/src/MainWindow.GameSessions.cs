@@ -42,7 +42,7 @@ namespace Dorvirel
                         for (int index = 0; index < this.ConsolidatedList.Count; ++index)
                         {
                             if (this.ConsolidatedList[index].Name == Game || this.ConsolidatedList[index].FriendlyName == Game)
-                                return (AppInfo)this.ConsolidatedList[index];
+                                return this.ConsolidatedList[index];
                         }
                     }
                 }
@@ -51,19 +51,19 @@ namespace Dorvirel
                     // Reassigns the shared list in ascending start-time order, so the backward
                     // scan below meets the newest session first. Other readers of
                     // appInfoExtendedList see this new order afterwards.
-                    this.appInfoExtendedList = this.appInfoExtendedList.OrderBy<AppInfoExtended, DateTime>((Func<AppInfoExtended, DateTime>)(p => p.Starttime)).ToList<AppInfoExtended>();
+                    this.appInfoExtendedList = this.appInfoExtendedList.OrderBy(p => p.Starttime).ToList();
                     for (int index = this.appInfoExtendedList.Count - 1; index >= 0; --index)
                     {
                         // Matches here on Name only. The consolidated fallback below also accepts
                         // FriendlyName.
                         if (this.appInfoExtendedList[index].Name == Game && this.appInfoExtendedList[index].IsGame())
                         {
-                            appinfo = (AppInfo)this.appInfoExtendedList[index];
+                            appinfo = this.appInfoExtendedList[index];
                             break;
                         }
                         if (Game == "All Games" && this.appInfoExtendedList[index].IsGame() && this.appInfoExtendedList[index].Duration > 0)
                         {
-                            appinfo = (AppInfo)this.appInfoExtendedList[index];
+                            appinfo = this.appInfoExtendedList[index];
                             break;
                         }
                     }
@@ -72,7 +72,7 @@ namespace Dorvirel
                         for (int index = 0; index < this.ConsolidatedList.Count; ++index)
                         {
                             if (this.ConsolidatedList[index].Name == Game || this.ConsolidatedList[index].FriendlyName == Game)
-                                return (AppInfo)this.ConsolidatedList[index];
+                                return this.ConsolidatedList[index];
                         }
                     }
                 }
@@ -91,26 +91,26 @@ namespace Dorvirel
         /// </summary>
         private List<AppSummary> GetAppSummaryList()
         {
-            List<AppSummary> appSummaryList1 = new List<AppSummary>();
+            List<AppSummary> appSummaryList = new List<AppSummary>();
             try
             {
-                AppSummary appSummary1 = new AppSummary();
-                appSummary1.Name = "All Games";
-                appSummary1.FriendlyName = "All Games";
+                AppSummary allGamesSummary = new AppSummary();
+                allGamesSummary.Name = "All Games";
+                allGamesSummary.FriendlyName = "All Games";
 
-                appSummaryList1.Add(appSummary1);
+                appSummaryList.Add(allGamesSummary);
                 
                 // With no session list the total is filled with placeholder series so the charts
                 // still have points to draw.
                 if (this.appInfoExtendedList == null)
                 {
-                    AddRandoGraph(appSummary1.Latency, 2, 4);
-                    AddRandoGraph(appSummary1.CPU, 2, 4);
-                    AddRandoGraph(appSummary1.Signal, 2, 4);
-                    AddRandoGraph(appSummary1.Memory, 2, 4);
-                    AddRandoGraph(appSummary1.GPU, 2, 4);
-                    AddRandoGraph(appSummary1.FPS, 2, 4);
-                    return appSummaryList1;
+                    AddPlaceholderGraph(allGamesSummary.Latency, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.CPU, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.Signal, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.Memory, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.GPU, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.FPS, 2, 4);
+                    return appSummaryList;
                 }
                 for (int index = this.appInfoExtendedList.Count - 1; index >= 0; --index)
                 {
@@ -118,10 +118,6 @@ namespace Dorvirel
                     {
                         if (this.appInfoExtendedList[index].IsGame())
                         {
-                            AppInfoExtended appInfoExtended = this.appInfoExtendedList[index];
-                            int num = 3;
-                            if (this.appInfoExtendedList[index].Name.Contains("erminal"))
-                                num = 5; 
                             // A running session has no end yet. Endtime and Duration are set to
                             // now on the stored entry itself, so the duration keeps growing on
                             // each call.
@@ -132,78 +128,78 @@ namespace Dorvirel
                             }
                             // Groups sessions by Name, not by friendly name. The friendly name is
                             // resolved only once, when a game's summary is first created.
-                            AppSummary appSummary2 = appSummaryList1.FirstOrDefault<AppSummary>((Func<AppSummary, bool>)(p => p.Name == this.appInfoExtendedList[index].Name));
-                            if (appSummary2 == null)
+                            AppSummary gameSummary = appSummaryList.FirstOrDefault(p => p.Name == this.appInfoExtendedList[index].Name);
+                            if (gameSummary == null)
                             {
-                                appSummary2 = new AppSummary();
-                                appSummary2.Name = this.appInfoExtendedList[index].Name;
-                                appSummary2.FriendlyName = this.GetFriendlyName(this.appInfoExtendedList[index], (string)null);
-                                appSummaryList1.Add(appSummary2);
+                                gameSummary = new AppSummary();
+                                gameSummary.Name = this.appInfoExtendedList[index].Name;
+                                gameSummary.FriendlyName = this.GetFriendlyName(this.appInfoExtendedList[index], null);
+                                appSummaryList.Add(gameSummary);
                             }
                             // Only sessions whose end date is today count toward DurationToday. A
                             // session that started yesterday and ended today counts in full.
                             if (this.appInfoExtendedList[index].Endtime.Date == DateTime.Today)
                             {
-                                appSummary2.DurationToday += this.appInfoExtendedList[index].Duration;
-                                appSummary1.DurationToday += this.appInfoExtendedList[index].Duration;
+                                gameSummary.DurationToday += this.appInfoExtendedList[index].Duration;
+                                allGamesSummary.DurationToday += this.appInfoExtendedList[index].Duration;
                             }
                             // The session counts toward Duration30Day and Sessions only if
                             // IsWithin30Days accepts its end date.
                             if (MainWindow.IsWithin30Days(this.appInfoExtendedList[index].Endtime))
                             {
-                                appSummary2.Duration30Day += this.appInfoExtendedList[index].Duration;
-                                ++appSummary2.Sessions;
-                                appSummary1.Duration30Day += this.appInfoExtendedList[index].Duration;
-                                ++appSummary1.Sessions;
+                                gameSummary.Duration30Day += this.appInfoExtendedList[index].Duration;
+                                ++gameSummary.Sessions;
+                                allGamesSummary.Duration30Day += this.appInfoExtendedList[index].Duration;
+                                ++allGamesSummary.Sessions;
                             }
                             // FPS readings of 1000 or more are kept out of both series and only
                             // logged.
-                            if ((double)this.appInfoExtendedList[index].GetFPS() < 1000.0)
+                            if (this.appInfoExtendedList[index].GetFPS() < 1000.0)
                             {
-                                appSummary2.FPS.Add(this.appInfoExtendedList[index].GetFPS());
-                                appSummary1.FPS.Add(this.appInfoExtendedList[index].GetFPS());
+                                gameSummary.FPS.Add(this.appInfoExtendedList[index].GetFPS());
+                                allGamesSummary.FPS.Add(this.appInfoExtendedList[index].GetFPS());
                             }
                             else
-                                Logger.Log(string.Format("GetAppSummaryList: {0} {1}", (object)this.appInfoExtendedList[index].Name, (object)this.appInfoExtendedList[index].GetFPS()));
-                            appSummary2.Latency.Add(this.appInfoExtendedList[index].GetLatency());
-                            appSummary2.CPU.Add((int)this.appInfoExtendedList[index].GetAvgCPU());
+                                Logger.Log(string.Format("GetAppSummaryList: {0} {1}", this.appInfoExtendedList[index].Name, this.appInfoExtendedList[index].GetFPS()));
+                            gameSummary.Latency.Add(this.appInfoExtendedList[index].GetLatency());
+                            gameSummary.CPU.Add((int)this.appInfoExtendedList[index].GetAvgCPU());
                             // GPU readings of zero or below are kept out of both series and only
                             // logged, so the GPU series can be shorter than the others.
-                            if ((double)this.appInfoExtendedList[index].GetAvgGPU() > 0.0)
+                            if (this.appInfoExtendedList[index].GetAvgGPU() > 0.0)
                             {
-                                appSummary2.GPU.Add((int)this.appInfoExtendedList[index].GetAvgGPU());
-                                appSummary1.GPU.Add((int)this.appInfoExtendedList[index].GetAvgGPU());
+                                gameSummary.GPU.Add((int)this.appInfoExtendedList[index].GetAvgGPU());
+                                allGamesSummary.GPU.Add((int)this.appInfoExtendedList[index].GetAvgGPU());
                             }
                             else
-                                Logger.Log(string.Format("GetAppSummaryList: {0} {1}", (object)this.appInfoExtendedList[index].Name, (object)this.appInfoExtendedList[index].GetAvgGPU()));
-                            appSummary2.Signal.Add(this.appInfoExtendedList[index].GetSignal());
+                                Logger.Log(string.Format("GetAppSummaryList: {0} {1}", this.appInfoExtendedList[index].Name, this.appInfoExtendedList[index].GetAvgGPU()));
+                            gameSummary.Signal.Add(this.appInfoExtendedList[index].GetSignal());
                             // Memory is truncated to int after GetMemoryUsed, which receives the
                             // value from ConvertMemoryToMB.
-                            appSummary2.Memory.Add((int)this.appInfoExtendedList[index].GetMemoryUsed(MainWindow.objKeySystemMetrics.ConvertMemoryToMB()));
-                            appSummary1.Latency.Add(this.appInfoExtendedList[index].GetLatency());
-                            appSummary1.CPU.Add((int)this.appInfoExtendedList[index].GetAvgCPU());
-                            appSummary1.Signal.Add(this.appInfoExtendedList[index].GetSignal());
-                            appSummary1.Memory.Add((int)this.appInfoExtendedList[index].GetMemoryUsed(MainWindow.objKeySystemMetrics.ConvertMemoryToMB()));
+                            gameSummary.Memory.Add((int)this.appInfoExtendedList[index].GetMemoryUsed(MainWindow.objKeySystemMetrics.ConvertMemoryToMB()));
+                            allGamesSummary.Latency.Add(this.appInfoExtendedList[index].GetLatency());
+                            allGamesSummary.CPU.Add((int)this.appInfoExtendedList[index].GetAvgCPU());
+                            allGamesSummary.Signal.Add(this.appInfoExtendedList[index].GetSignal());
+                            allGamesSummary.Memory.Add((int)this.appInfoExtendedList[index].GetMemoryUsed(MainWindow.objKeySystemMetrics.ConvertMemoryToMB()));
                         }
                     }
                 }
                 // An empty Latency series means no game session was added, so the total is given
                 // placeholder series instead.
-                if (appSummary1.Latency.Count == 0)
+                if (allGamesSummary.Latency.Count == 0)
                 {
-                    AddRandoGraph(appSummary1.Latency, 2, 4);
-                    AddRandoGraph(appSummary1.CPU, 2, 4);
-                    AddRandoGraph(appSummary1.Signal, 2, 4);
-                    AddRandoGraph(appSummary1.Memory, 2, 4);
-                    AddRandoGraph(appSummary1.GPU, 2, 4);
-                    AddRandoGraph(appSummary1.FPS, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.Latency, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.CPU, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.Signal, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.Memory, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.GPU, 2, 4);
+                    AddPlaceholderGraph(allGamesSummary.FPS, 2, 4);
                 }
             }
             catch (Exception ex)
             {
                 Logger.Log("GetAppSummaryList exception: " + ex.Message);
             }
-            return appSummaryList1;
+            return appSummaryList;
         }
 
         /// <summary>
@@ -211,23 +207,21 @@ namespace Dorvirel
         /// % 3 * 25 + 25 gives 50, 75, 25, 50, 75, 25, 50, 75, 25, 50. The min and max arguments do
         /// not affect what is added.
         /// </summary>
-        private bool AddRandoGraph(List<int> list,int min, int max)
+        private bool AddPlaceholderGraph(List<int> list,int min, int max)
         {
             bool blnValue = false;
             try
             {
-                Random random = new Random();
                 for (int i = 0; i < 10; i++)
                 {
                     int value = (i + 1) % 3 * 25 + 25;
-                    int fps = random.Next(min, max);
                     list.Add(value);
                 }
                 blnValue = true;
             }
             catch (Exception ex)
             {
-                Logger.Log("AddRandoGraph exception: " + ex.Message);
+                Logger.Log("AddPlaceholderGraph exception: " + ex.Message);
             }
             return blnValue;
         }
@@ -283,9 +277,7 @@ namespace Dorvirel
         /// </summary>
         private static bool IsWithin30Days(DateTime date)
         {
-            DateTime now2 = DateTime.Today;
-            DateTime date1 = date.Date;
-            return Abs((now2 - date1).TotalDays) <= 30.0;
+            return Abs((DateTime.Today - date.Date).TotalDays) <= 30.0;
         }
 
         /// <summary>
@@ -322,36 +314,36 @@ namespace Dorvirel
             bool blnValue = false;
             try
             {
-                int num1 = listofints.Count;
-                if (num1 > 10)
-                    num1 = 10;
-                int num2 = num1;
+                int count = listofints.Count;
+                if (count > 10)
+                    count = 10;
+                int size = count;
                 // With one sample the array is sized 2 so that the duplicate written below has a
                 // slot. With zero samples it is empty and nothing is drawn.
-                if (num1 == 1)
-                    num2 = 2;
-                double[] data = new double[num2];
+                if (count == 1)
+                    size = 2;
+                double[] data = new double[size];
 
-                int index1 = 0;
-                for (int index2 = num1 - 1; index2 >= 0; --index2)
+                int dataIndex = 0;
+                for (int listIndex = count - 1; listIndex >= 0; --listIndex)
                 {
-                    data[index1] = (double)listofints[index2];
-                    ++index1;
-                    // Stops once num1 values are copied. For one sample it duplicates the value
-                    // into data[1] and raises num1 so the draw check below passes.
-                    if (index1 >= num1)
+                    data[dataIndex] = listofints[listIndex];
+                    ++dataIndex;
+                    // Stops once count values are copied. For one sample it duplicates the value
+                    // into data[1] and raises count so the draw check below passes.
+                    if (dataIndex >= count)
                     {
-                        if (num1 == 1)
+                        if (count == 1)
                         {
-                            data[index1] = (double)listofints[index2];
-                            num1 = 2;
+                            data[dataIndex] = listofints[listIndex];
+                            count = 2;
                         }
                         break;
                     }
                 }
                 // DrawLine needs at least two points and a laid-out canvas. Before layout,
                 // ActualHeight and ActualWidth are 0 and the draw is skipped silently.
-                if (num1 > 1 && canvas.ActualHeight > 0 && canvas.ActualWidth > 0) 
+                if (count > 1 && canvas.ActualHeight > 0 && canvas.ActualWidth > 0) 
                      this.DrawLine(data, canvas);
                 blnValue = true;
             }
@@ -376,19 +368,19 @@ namespace Dorvirel
             }
             else
             {
-                this.RecommendationsCircle.Stroke = (System.Windows.Media.Brush)new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF8ED620"));
+                this.RecommendationsCircle.Stroke = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF8ED620"));
                 this.RecommendationsNumber.Text = num.ToString();
             }
         }
 
-        private void SetAwardIcon(Grid name)
+        private void SetAwardIcon(Grid grid)
         {
             System.Windows.Controls.Image image = new System.Windows.Controls.Image();
-            image.Source = (ImageSource)new BitmapImage(new Uri("/Assets/prize-24.png", UriKind.Relative));
+            image.Source = new BitmapImage(new Uri("/Assets/prize-24.png", UriKind.Relative));
             image.Width = 24.0;
             image.HorizontalAlignment = HorizontalAlignment.Right;
             image.VerticalAlignment = VerticalAlignment.Top;
-            name.Children.Add((UIElement)image);
+            grid.Children.Add(image);
         }
 
         /// <summary>
@@ -399,8 +391,6 @@ namespace Dorvirel
         {
             Logger.Log("Loading ComboBox");
             string strReturn =  null;
-            // Reads the current selection before the items are cleared, because clearing drops it.
-            string appName = this.GetAppName(this.Game_Selection.SelectedItem?.ToString());
             this.Game_Selection.Items.Clear();
             // Set while the pickers are being filled, so that selection handlers can tell
             // programmatic changes from user ones.
@@ -408,59 +398,52 @@ namespace Dorvirel
             try
             {
                 this.Game_Selection_Specs.Items.Clear();
-                int index = 1;
-                AppInfoExtended emptyappinfo = null;
+                AppInfoExtended longestApp = null;
                 // With no consolidated data, both pickers get only "All Games", which is selected.
                 if (this.ConsolidatedList == null || this.ConsolidatedList.Count == 0)
                 {
                     Logger.Log("ConsolidatedList is null");
-                    this.Game_Selection_Specs.Items.Add((object)"All Games");
+                    this.Game_Selection_Specs.Items.Add("All Games");
                     this.Game_Selection_Specs.SelectedIndex = 0;
 
-                    this.Game_Selection.Items.Add((object)"All Games");
+                    this.Game_Selection.Items.Add("All Games");
                     this.Game_Selection.SelectedIndex = 0;
                     this.bInitializingComboBoxes = false;
                     return strReturn;
                 }
-                foreach (AppInfoExtended appsummary in this.ConsolidatedList)
+                foreach (AppInfoExtended app in this.ConsolidatedList)
                 {
-                    Logger.Log(string.Format("Loading ComboBox: {0} bIsGame: {1}", appsummary.Name, appsummary.bIsGame));
+                    Logger.Log(string.Format("Loading ComboBox: {0} bIsGame: {1}", app.Name, app.bIsGame));
                     // A failure on one entry is logged and the loop moves on to the next.
                     try
                     {
-                        int apptype = 3;
-                        if (appsummary.Name.Contains("erminal"))
-                            apptype = 5;
-                        bool bFoundGame = false; ;
                         // Tracks the non-"All Games" entry with the longest Duration. The first
                         // such entry seeds the comparison.
-                        if (emptyappinfo == null && appsummary.Name != "All Games")
+                        if (longestApp == null && app.Name != "All Games")
                         {
-                            emptyappinfo = appsummary;
+                            longestApp = app;
                         }
-                        else if (appsummary.Name != "All Games")
+                        else if (app.Name != "All Games")
                         {
-                            if (appsummary.Duration > emptyappinfo.Duration)
-                                emptyappinfo = appsummary;
+                            if (app.Duration > longestApp.Duration)
+                                longestApp = app;
                         }
 
-                        this.Game_Selection_Specs.Items.Add((object)this.GetFriendlyName(appsummary, null));
-                        this.Game_Selection.Items.Add((object)this.GetFriendlyName(appsummary, null));
+                        this.Game_Selection_Specs.Items.Add(this.GetFriendlyName(app, null));
+                        this.Game_Selection.Items.Add(this.GetFriendlyName(app, null));
                         // Compares against Name, but selects by friendly name, because that is the
                         // text the items hold.
-                        if (this.Current_Game == appsummary.Name)
+                        if (this.Current_Game == app.Name)
                         {
-                            this.Game_Selection_Specs.SelectedItem = (object)this.GetFriendlyName(appsummary, null);
-                            this.Game_Selection.SelectedItem = (object)this.GetFriendlyName(appsummary, null);
-                            strReturn = appsummary.Name;
-                            bFoundGame = true;
-                            ++index;
+                            this.Game_Selection_Specs.SelectedItem = this.GetFriendlyName(app, null);
+                            this.Game_Selection.SelectedItem = this.GetFriendlyName(app, null);
+                            strReturn = app.Name;
                         }
-                        Logger.Log("Loading ComboBox: " + appsummary.Name + " - Done");
+                        Logger.Log("Loading ComboBox: " + app.Name + " - Done");
                     }
                     catch (Exception ex)
                     {
-                        Logger.Log("Error loading ComboBox for " + appsummary.Name + ": " + ex.Message);
+                        Logger.Log("Error loading ComboBox for " + app.Name + ": " + ex.Message);
                     }
                 }
                 Logger.Log("Loading ComboBox Complete");

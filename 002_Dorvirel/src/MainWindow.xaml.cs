@@ -79,7 +79,7 @@ namespace Dorvirel
             // "Learn How" text instead.
             if (suggestion.Action == ActionType.Button)
             {
-                var Button1 =
+                var fixButton =
                     new System.Windows.Controls.Button
                     {
                         Content = "Fix",
@@ -97,7 +97,7 @@ namespace Dorvirel
 
                 // Clicking Fix removes this suggestion's whole row, the same way Ignore does, and
                 // then runs its action.
-                Button1.Click += (sender, e) =>
+                fixButton.Click += (sender, e) =>
                 {
                     System.Windows.Controls.Button clickedBtn = sender as System.Windows.Controls.Button;
                     int rowIndex = Grid.GetRow(clickedBtn);
@@ -155,13 +155,13 @@ namespace Dorvirel
                     // The row is removed from the list before the suggestion's action runs.
                     suggestion.ActionFunction();
                 };
-                AnalysisSuggestedActionsList.Children.Add(Button1);
-                Grid.SetRow(Button1, AnalysisSuggestedActionsList.RowDefinitions.Count - 1);
-                Grid.SetColumn(Button1, 1);
+                AnalysisSuggestedActionsList.Children.Add(fixButton);
+                Grid.SetRow(fixButton, AnalysisSuggestedActionsList.RowDefinitions.Count - 1);
+                Grid.SetColumn(fixButton, 1);
             }
             else
             {
-                TextBlock Button1 = new()
+                TextBlock link = new()
                 {
                     Text = "Learn How",
                     FontWeight = System.Windows.FontWeights.Bold,
@@ -173,15 +173,15 @@ namespace Dorvirel
                 };
                 // A TextBlock has no Click event, so MouseDown triggers the action. Any mouse
                 // button fires it.
-                Button1.MouseDown += (sender, e) =>
+                link.MouseDown += (sender, e) =>
                 {
                     suggestion.ActionFunction();
                 };
-                AnalysisSuggestedActionsList.Children.Add(Button1);
-                Grid.SetRow(Button1, AnalysisSuggestedActionsList.RowDefinitions.Count - 1);
-                Grid.SetColumn(Button1, 1);
+                AnalysisSuggestedActionsList.Children.Add(link);
+                Grid.SetRow(link, AnalysisSuggestedActionsList.RowDefinitions.Count - 1);
+                Grid.SetColumn(link, 1);
             }
-            var Button =
+            var ignoreButton =
                     new System.Windows.Controls.Button
                     {
                         Content = "Ignore",
@@ -198,7 +198,7 @@ namespace Dorvirel
                     };
             // Ignore removes the row with the same steps as Fix: collect the row's elements,
             // remove them, drop the RowDefinition, then shift the rows below up by one.
-            Button.Click += (sender, e) =>
+            ignoreButton.Click += (sender, e) =>
             {
                 //ignore the suggestion
                 System.Windows.Controls.Button clickedBtn = sender as System.Windows.Controls.Button;
@@ -242,9 +242,9 @@ namespace Dorvirel
                     RegisterName(t.Name, t);
                 }
             };
-            AnalysisSuggestedActionsList.Children.Add(Button);
-            Grid.SetRow(Button, AnalysisSuggestedActionsList.RowDefinitions.Count - 1);
-            Grid.SetColumn(Button, 1);
+            AnalysisSuggestedActionsList.Children.Add(ignoreButton);
+            Grid.SetRow(ignoreButton, AnalysisSuggestedActionsList.RowDefinitions.Count - 1);
+            Grid.SetColumn(ignoreButton, 1);
         }
         public void setOptimizationPercent(int value)
         {
@@ -288,7 +288,7 @@ namespace Dorvirel
             // shows just its text.
             if (suggestion.Action == ActionType.Button)
             {
-                System.Windows.Controls.Button Button1 =
+                System.Windows.Controls.Button fixButton =
                     new()
                     {
                         Content = "FIX",
@@ -302,17 +302,17 @@ namespace Dorvirel
                         Foreground = new SolidColorBrush(System.Windows.Media.Colors.White),
                         Cursor = System.Windows.Input.Cursors.Hand
                     };
-                Button1.Click += (sender, e) =>
+                fixButton.Click += (sender, e) =>
                 {
                     suggestion.ActionFunction();
                 };
-                AnalysisPopularSettingsList.Children.Add(Button1);
-                Grid.SetRow(Button1, AnalysisPopularSettingsList.RowDefinitions.Count - 1);
-                Grid.SetColumn(Button1, 1);
+                AnalysisPopularSettingsList.Children.Add(fixButton);
+                Grid.SetRow(fixButton, AnalysisPopularSettingsList.RowDefinitions.Count - 1);
+                Grid.SetColumn(fixButton, 1);
             }
             else if (suggestion.Action == ActionType.Link)
             {
-                TextBlock Button1 = new()
+                TextBlock link = new()
                 {
                     Text = "Learn How",
                     FontWeight = System.Windows.FontWeights.Bold,
@@ -321,17 +321,17 @@ namespace Dorvirel
                     VerticalAlignment = System.Windows.VerticalAlignment.Center,
                     Cursor = System.Windows.Input.Cursors.Hand
                 };
-                Button1.MouseDown += (sender, e) =>
+                link.MouseDown += (sender, e) =>
                 {
                     suggestion.ActionFunction();
                 };
-                AnalysisPopularSettingsList.Children.Add(Button1);
-                Grid.SetRow(Button1, AnalysisPopularSettingsList.RowDefinitions.Count - 1);
-                Grid.SetColumn(Button1, 1);
+                AnalysisPopularSettingsList.Children.Add(link);
+                Grid.SetRow(link, AnalysisPopularSettingsList.RowDefinitions.Count - 1);
+                Grid.SetColumn(link, 1);
             }
             else if (suggestion.Action == ActionType.Link)
             {
-                TextBlock Button1 = new()
+                TextBlock link = new()
                 {
                     Text = "Go Here",
                     FontWeight = System.Windows.FontWeights.Bold,
@@ -340,13 +340,13 @@ namespace Dorvirel
                     VerticalAlignment = System.Windows.VerticalAlignment.Center,
                     Cursor = System.Windows.Input.Cursors.Hand
                 };
-                Button1.MouseDown += (sender, e) =>
+                link.MouseDown += (sender, e) =>
                 {
                     suggestion.ActionFunction();
                 };
-                AnalysisPopularSettingsList.Children.Add(Button1);
-                Grid.SetRow(Button1, AnalysisPopularSettingsList.RowDefinitions.Count - 1);
-                Grid.SetColumn(Button1, 1);
+                AnalysisPopularSettingsList.Children.Add(link);
+                Grid.SetRow(link, AnalysisPopularSettingsList.RowDefinitions.Count - 1);
+                Grid.SetColumn(link, 1);
             }
         }
         /// <summary>
@@ -545,7 +545,6 @@ namespace Dorvirel
 
                     // GetAppName maps the selected item back to the name used for Current_Game.
                     string sSelectedGame = GetAppName(Game_Selection.SelectedItem?.ToString());
-                    string sSelectedRegion = "N. America";
 
 
                     // This brings Current_Game in line with a selection the user may have changed
