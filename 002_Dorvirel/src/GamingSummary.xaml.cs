@@ -78,7 +78,6 @@ namespace Dorvirel
             latencyData = new ChartValues<double>();
 
             //loop through sessions
-            int sessionCount = apps.Count();
             int totalLatency = 0;
             int totalLatencySamples = 0;
             double totalCPU = 0;
@@ -141,8 +140,8 @@ namespace Dorvirel
             {
                 //create new sorted list by latency
                 IEnumerable<AppInfoExtended> query = apps.Where(gs => gs.Latency > 0 && gs.LatencySamples > 0);
-                // Ranking key is the session's latency sum divided by its sample count. If both
-                // fields are integers this truncates, so 250 over 3 samples ranks as 83. Ties fall
+                // Ranking key is the session's latency sum divided by its sample count. Both
+                // fields are integers, so this truncates: 250 over 3 samples ranks as 83. Ties fall
                 // back to the earlier end time, so rank 1 is the lowest-latency, oldest-ending
                 // session among the tied ones.
                 List<AppInfoExtended> sortedLatency = query.OrderBy(gs => gs.Latency / gs.LatencySamples).ThenBy(gs => gs.Endtime).ToList();

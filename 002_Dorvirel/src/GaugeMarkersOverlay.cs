@@ -197,9 +197,9 @@ namespace Dorvirel
 			// point on the arc that is at radius degrees
 
 			// 359.999 is the max arc for the graph
-			double temp = 359.999 * ((value - minValue) / (maxValue - minValue));
+			double sweepAngle = 359.999 * ((value - minValue) / (maxValue - minValue));
 			// get the rotate amount
-			double angle = temp + OriginRotationDegrees;
+			double angle = sweepAngle + OriginRotationDegrees;
 			// convert to radians
 			double radAngle = angle * (Math.PI / 180);
 

@@ -24,7 +24,7 @@ namespace Dorvirel
             InitializeComponent();
             RefreshProcessList(false);
             LoadComboBox(false);
-            LoadListBox1(comboBox.SelectedItem?.ToString());
+            ShowProcessDetails(comboBox.SelectedItem?.ToString());
         }
 
         private void RefreshProcessList(bool bFromCloud = false)
@@ -167,14 +167,10 @@ namespace Dorvirel
                 // first to a string and then to PropAttributes.
                 try
                 {
-                    var newValues2 = new List<string>();
-                    newValues2 = JsonConvert.DeserializeObject<List<string>>(jsonResponse);
+                    var newValues2 = JsonConvert.DeserializeObject<List<string>>(jsonResponse);
                     foreach (var s in newValues2)
                     {
-                        var tmp = new PropAttributes();
-                        tmp = JsonConvert.DeserializeObject<PropAttributes>(s);
-
-                        newValues.Add(tmp);
+                        newValues.Add(JsonConvert.DeserializeObject<PropAttributes>(s));
                     }
                 }
                 catch (Exception e2)
@@ -230,7 +226,7 @@ namespace Dorvirel
                     if (!s.IsRunning)
                         continue;
                 // The space-separated layout here must stay in step with the Split(' ') parsing in
-                // LoadListBox1.
+                // ShowProcessDetails.
                 var processname = s.Name + " " + s.ProcessID + " " + s.IsRunning;
                 comboBox.Items.Add(processname);
                 // Only the first added item is auto-selected; setting SelectedItem raises
@@ -255,14 +251,14 @@ namespace Dorvirel
             RefreshAppData();
 
 
-            LoadListBox1(comboBox.SelectedItem?.ToString());
+            ShowProcessDetails(comboBox.SelectedItem?.ToString());
         }
 
         /// <summary>
         /// Does nothing when there is no selection or no data; if several entries share name and
         /// id, each one clears and refills the list, so the last one wins.
         /// </summary>
-        public void LoadListBox1(string processNameandID)
+        public void ShowProcessDetails(string processNameandID)
         {
             if (processNameandID == null || appInfoExtendedList == null)
                 return;
@@ -290,7 +286,7 @@ namespace Dorvirel
                     processListView.Items.Add(new
                         Tuple<string, string>("Latency Samples", v.LatencySamples.ToString()));
                     // Latency and FPS hold running totals; dividing by the sample count gives the
-                    // average, e.g. 500 over 10 samples gives 50. Both look integral, so the
+                    // average, e.g. 500 over 10 samples gives 50. Both are integers, so the
                     // division truncates.
                     if (v.LatencySamples != 0)
                     {
@@ -404,7 +400,7 @@ namespace Dorvirel
 
         private void comboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            LoadListBox1(comboBox.SelectedItem?.ToString());
+            ShowProcessDetails(comboBox.SelectedItem?.ToString());
         }
     }
 }

@@ -114,7 +114,6 @@ namespace Dorvirel
             }
 
             System.Version ver = Assembly.GetExecutingAssembly().GetName().Version;
-            string x = ver.ToString();
 
             versiontext.Text = string.Format("Current Version:{0} {1}", ver, Branch.branch);
             versiontextdate.Text = "Build Date:" + BuildInfo.BuildDate;
