@@ -20,8 +20,7 @@ namespace Dorvirel
             long totalFreeMemory = GetTotalFreeMemory();
             ClearMemoryCaches();
             long totalFreeMemoryAfter = GetTotalFreeMemory();
-            long diff =totalFreeMemoryAfter - totalFreeMemory;
-            long diffmb = diff;
+            long diffmb = totalFreeMemoryAfter - totalFreeMemory;
             if (diffmb > 10)
                 Optimization = string.Format("Memory Cache Cleared - {0} MB freed", diffmb);
             else

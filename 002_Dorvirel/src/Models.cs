@@ -69,8 +69,7 @@ namespace Dorvirel
                     // empty.
                     if (playername != null && playername != "")
                     {
-                        Task<bool> testing = GetLatestMatches(playername);
-                        testing.Wait();
+                        GetLatestMatches(playername).Wait();
                     }
                 }
             }
@@ -87,7 +86,7 @@ namespace Dorvirel
         /// newest stored match's creation time becomes the cutoff, so older matches returned by the
         /// service are left out.
         /// </summary>
-        private async Task<bool> GetLatestMatches(string summonerName)
+        private async Task<bool> GetLatestMatches(string playerName)
         {
             bool result = false;
             try
@@ -95,7 +94,6 @@ namespace Dorvirel
                 DateTime startTime = DateTime.Now.AddMonths(-6);
                 int OldMatches = 0;
                 int NewMatches = 0;
-                List<PUBGMatchStats> CurrentMatches = new List<PUBGMatchStats>();
                 // get match stats in old matches list
                 if (matchStats == null)
                 {
@@ -115,7 +113,7 @@ namespace Dorvirel
                 // The task receives the shared list and appends to it. The loop below checks the
                 // flag once a second until that task sets it, and the flag is set even when the
                 // request fails.
-                Task.Run(() => GetAllMatchStats(summonerName, startTime, matchStats));
+                Task.Run(() => GetAllMatchStats(playerName, startTime, matchStats));
                 while (!listcomplete)
                 {
                     Task.Delay(1000).Wait();
@@ -170,20 +168,20 @@ namespace Dorvirel
             return result;
         }
         /// <summary>
-        /// NewMatchIndex is a count. The first NewMatchIndex entries of the list are sent to the
-        /// service, so those must be the new matches.
+        /// The first newMatchCount entries of the list are sent to the service, so those must be
+        /// the new matches.
         /// </summary>
-        private bool WriteMatchStats(List<PUBGMatchStats> matchStats, int NewMatchIndex)
+        private bool WriteMatchStats(List<PUBGMatchStats> matchStats, int newMatchCount)
         {
             bool result = false;
             string filePath = Path.Combine(Environment.CurrentDirectory, filename);
-            if (NewMatchIndex > 0)
+            if (newMatchCount > 0)
             {
                 string matchstats = JsonConvert.SerializeObject(matchStats);
                 File.WriteAllText(filePath, matchstats);
                 result = true;
                 List<PUBGMatchStats> LatestMatches = new List<PUBGMatchStats>();
-                for (int i= 0;i < NewMatchIndex;i++)
+                for (int i= 0;i < newMatchCount;i++)
                 {
                     LatestMatches.Add(matchStats[i]);
                 }
@@ -454,9 +452,8 @@ namespace Dorvirel
                             List<string> matchIds = new List<string>();
                             foreach (string matchtitle in matches)
                             {
-                                string matchstring = matchtitle.ToString();
-                                Console.WriteLine(matchstring);
-                                foreach (var match in matchData["data"]["relationships"][matchstring]["data"])
+                                Console.WriteLine(matchtitle);
+                                foreach (var match in matchData["data"]["relationships"][matchtitle]["data"])
                                 {
                                     if (matchStatsList.FindIndex(x => x.MatchID == match["id"].ToString()) < 0)
                                         matchIds.Add(match["id"].ToString());
@@ -520,9 +517,8 @@ namespace Dorvirel
                             matchStats = new List<PUBGMatchStats>();
                             foreach (string matchtitle in matches)
                             {
-                                string matchstring = matchtitle.ToString();
-                                Console.WriteLine(matchstring);
-                                foreach (var match in matchData["data"]["relationships"][matchstring]["data"])
+                                Console.WriteLine(matchtitle);
+                                foreach (var match in matchData["data"]["relationships"][matchtitle]["data"])
                                 {
                                     matchIds.Add(match["id"].ToString());
                                 }
@@ -583,10 +579,10 @@ namespace Dorvirel
                 {
                     return null;
                 }
-                JArray attributes = GetNestedValue(matchData, "included") as JArray;
-                if (attributes != null)
+                JArray included = GetNestedValue(matchData, "included") as JArray;
+                if (included != null)
                 {
-                    foreach (JToken matchinfo in attributes)
+                    foreach (JToken matchinfo in included)
                     {
                         if (!(GetNestedValue(matchinfo as JObject, "attributes") is JObject player))
                         {

@@ -175,11 +175,9 @@ namespace Dorvirel
 		public async Task SendConfigToCloud(string appname, string config)
 		{
 			string request = "NVIDIAConfig";
-			string result = "failure";
-			string Response = "failure";
 			try
 			{
-				(result, Response) = CloudServer.SendGenericRequest(guid, request, config, false);
+				CloudServer.SendGenericRequest(guid, request, config, false);
 			}
 			catch (Exception e)
 			{

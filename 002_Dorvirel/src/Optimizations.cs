@@ -143,8 +143,7 @@ namespace Dorvirel
         {
             var json = JsonConvert.SerializeObject(settings);
             Logger.Log("Sending PerformanceStats to cloud");
-            var response = "";
-            return ServiceInterface.SendCommandToService("performancesetting", json,out response,false);
+            return ServiceInterface.SendCommandToService("performancesetting", json,out _,false);
         }
         private static void SetOptimizations()
         {

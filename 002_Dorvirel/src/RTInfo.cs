@@ -33,7 +33,7 @@ namespace Dorvirel
         /// The current readings; each maximum is the larger of the current value and the maximum
         /// of the same item in the given list (null on the first call).
         /// </summary>
-        public List<RealTimePageSection> GetSensorInfo(List<RealTimePageSection> current)
+        public List<RealTimePageSection> GetSensorInfo(List<RealTimePageSection> previous)
         {
             if (sensors == null) CreateSensors();
             List<RealTimePageSection> sections = new List<RealTimePageSection>();
@@ -45,7 +45,7 @@ namespace Dorvirel
                     section = new RealTimePageSection { SectionTitle = sensor.Topic, Subsections = new List<RealTimePageSubsection>() };
                     sections.Add(section);
                 }
-                RealTimePageSubsection old = current?.Find(x => x.SectionTitle == sensor.Topic)?.Subsections?.Find(x => x.SubsectionTitle == sensor.Title);
+                RealTimePageSubsection old = previous?.Find(x => x.SectionTitle == sensor.Topic)?.Subsections?.Find(x => x.SubsectionTitle == sensor.Title);
                 float value = Read(sensor.Read);
                 RealTimePageSubsection subsection = new RealTimePageSubsection
                 {

@@ -48,9 +48,8 @@ namespace Dorvirel
                 }
                 if (result == MessageBoxResult.Yes)
                 {
-                    string currentPath = AppDomain.CurrentDomain.BaseDirectory;
                     string upgradef = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, upgradeInfo.Filename);
-                    string servicename = "norlevio";
+                    string processName = "norlevio";
                     string upgradeApp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "upgradeapp.exe");
                     rc = FileMover.DownloadFile(upgradeInfo.UpgradeURL, upgradef);
                     if (rc)
@@ -62,14 +61,12 @@ namespace Dorvirel
                             return false;
                         }
                         //Launch upgrade app
-                        string app = upgradeApp;
-                        string arypath = servicename;
                         string newappname = "\"" + upgradef + "\"";
                         string slnt = bSilent ? "/Silent" : "";
 
                         ProcessStartInfo start = new ProcessStartInfo();
-                        start.FileName = app;
-                        start.Arguments = arypath + " " + newappname + " " + slnt;
+                        start.FileName = upgradeApp;
+                        start.Arguments = processName + " " + newappname + " " + slnt;
                         start.UseShellExecute = false;
                         start.RedirectStandardOutput = true;
                         start.RedirectStandardError = true;
